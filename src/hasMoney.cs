@@ -1,0 +1,68 @@
+using System.Collections;
+using System.Collections.Generic;
+using System.Text;
+using UnityEngine;
+using UnityEngine.UI;
+public class hasMoney : MonoBehaviour
+{
+	[SerializeField]
+	 private Text moneyUI;
+	[SerializeField]
+	private Animator anim;
+	
+	private int showMoney;
+
+	private int tempMoney;
+	private bool isLoop;
+	readonly int anim_money_txt = Animator.StringToHash("money_txt");
+	private StringBuilder sb = new StringBuilder();
+	private WaitForSeconds countAnimWaitTime = new WaitForSeconds(0.01f);
+	
+	public void ShowMoney(int _money)
+	{
+		showMoney += _money;
+		anim.SetTrigger(anim_money_txt);
+		if (!isLoop) {
+			StartCoroutine(countAnim());
+		}
+	
+	}
+	
+	public void loadMoneyAndAnim(int addMoney)
+	{
+		anim.SetTrigger(anim_money_txt);
+		loadMoney(addMoney);
+	}
+	public void loadMoney(int _money)
+	{
+		showMoney += _money;
+		tempMoney = showMoney;
+		sb.AppendFormat("{0:#,0}",this.showMoney);
+		moneyUI.text = sb.ToString();
+		sb.Length = 0;
+	}
+	
+	private IEnumerator countAnim()
+	{
+		isLoop = true;
+		while (true)
+		{
+			if (showMoney>tempMoney) {
+				tempMoney += 3;
+				sb.AppendFormat("{0:#,0}",this.tempMoney);
+				moneyUI.text = sb.ToString();
+				sb.Length = 0;
+			}
+			else{
+				sb.AppendFormat("{0:#,0}",this.showMoney);
+				moneyUI.text = sb.ToString();
+				sb.Length = 0;
+				break;
+			}
+
+			yield return countAnimWaitTime;
+		}
+		isLoop = false;
+
+	}
+}

@@ -1,0 +1,13 @@
+using UnityEngine;
+
+public class levelPanel_Inner : MonoBehaviour {
+    [SerializeField]
+    private levelUpPanel wrap;
+
+    void OnEnable() {
+        wrap.myOnEnable();
+    }
+    void OnDisable() {
+        wrap.myOnDisable();
+    }
+}

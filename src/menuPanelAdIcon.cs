@@ -1,0 +1,38 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+public class menuPanelAdIcon : MonoBehaviour
+{
+    [SerializeField]
+    Button btn;
+
+    [SerializeField]
+    Image render;
+
+    string url = string.Empty;
+
+    void Awake()
+    {
+        btn.onClick.AddListener(clickBtn);    
+    }
+
+    public void setSprite(Sprite sprite)
+    {
+        render.sprite = sprite;
+    }
+
+    public void setUrl(string url)
+    {
+        this.url = url;
+    }
+
+    public void clickBtn()
+    {
+        if(string.IsNullOrEmpty(url))
+        {
+            return;
+        }
+
+        Application.OpenURL(url);
+    }
+}

@@ -1,0 +1,39 @@
+using UnityEngine;
+using UnityEngine.UI;
+using UnityEngine.Events;
+
+public class menuPanelIcons : MonoBehaviour {
+
+	public int myID;
+	public GameObject iconWrap;
+	public menuPanelIcons script;
+	public GameObject item;
+	public Button btn;
+	public Image ItemSprite;
+	public GameObject completeObj;
+	public Text price;
+	public tapIconEvent tapIcon;
+
+	public void clickIcon(int id){
+   	    tapIcon.Invoke(script);
+	}
+}
+
+[System.Serializable]
+public class tapIconEventSetItem : UnityEvent<menuPanelIconsSetItem> {};
+
+public class menuPanelIconsSetItem : MonoBehaviour {
+
+	public int myID;
+	public GameObject iconWrap;
+	public menuPanelIconsSetItem script;
+	public GameObject item;
+	public Button btn;
+	public Image ItemSprite;
+	public tapIconEventSetItem tapIcon;
+	public GameObject setNowItem;
+
+	public void clickIcon(int id){
+   	    tapIcon.Invoke(script);
+	}
+}

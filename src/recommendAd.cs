@@ -1,0 +1,37 @@
+using UnityEngine;
+using UnityEngine.UI;
+using UnityEngine.Events;
+
+public class recommendAd : MonoBehaviour
+{
+
+    [SerializeField]
+    private Button btn;
+    [SerializeField]
+    private Animator anim;
+
+    private readonly int active = Animator.StringToHash("active");
+    private bool isClick;
+
+    private void Awake()
+    {
+        btn.onClick.AddListener(clickBtn);
+    }
+
+    public void setAdActive(bool active)
+    {//アクティブ状態を切り替える
+        isClick = false;
+        anim.SetBool(this.active, active);
+    }
+
+    private void clickBtn()
+    {//ボタンを押した時の処理
+        if (isClick) return;//すでに押されているなら早期リターン
+
+        isClick = true;//押された判定
+        anim.SetBool(active, false);//アニメーション遷移
+
+        admobManager.instance.loadInterstitialJustShow();//インタースティシャル広告を表示
+
+    }
+}

@@ -1,0 +1,17 @@
+using System;
+using UnityEngine;
+
+namespace Valsara.lang
+{
+    [Serializable]
+    public class langFontData
+    {
+        [Header("対象言語を指定")]
+        public SystemLanguage targetLang;
+        [Header("フォントを指定")]
+        public Font font; 
+        [Header("標準フォントサイズの倍率、基本1でお願いします")] 
+        [Range(0.5f, 1.5f)]
+        public float size = 1f;
+    }
+}

@@ -1,0 +1,10 @@
+using System.Collections.Generic;
+using UnityEngine;
+
+namespace Valsara.lang
+{
+    public class langSpritesInDir : ScriptableObject
+    {
+        public List<Sprite> sprites;
+    }
+}

@@ -1,0 +1,10 @@
+using System.Collections.Generic;
+using UnityEngine;
+
+namespace Valsara.lang
+{
+    public class langTxtContents : ScriptableObject
+    {
+        public List<langTxtContent> contents;
+    }
+}
