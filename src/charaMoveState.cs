@@ -1,0 +1,8 @@
+// The animations of a customer.
+public enum charaMoveState
+{
+    walk,
+    walkBack,
+    eat,
+    idle,
+}

@@ -1,0 +1,6 @@
+// The free and the bought flyer.
+public enum flyerType
+{
+    free,
+    buy,
+}

@@ -1,0 +1,7 @@
+// What gameManager.levelUpEvent reports.
+public enum levelUpState
+{
+    levelUp,
+    complete,
+    NeedLevel,
+}

@@ -1,0 +1,9 @@
+// Whether a product waits for its purchase to finish.
+namespace valsara.utility.IAP
+{
+    public enum IAPItemState
+    {
+        idle,
+        waitLoading,
+    }
+}

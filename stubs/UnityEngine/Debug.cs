@@ -1,0 +1,32 @@
+// Stands in for UnityEngine.Debug: prints to the console with a prefix and keeps the lines in EngineLoop.Logs; obeys unityLogger.logEnabled.
+using System;
+
+namespace UnityEngine
+{
+    public interface ILogger
+    {
+        bool logEnabled { get; set; }
+    }
+
+    public static class Debug
+    {
+        sealed class Logger : ILogger { public bool logEnabled { get; set; } = true; }
+
+        public static ILogger unityLogger { get; } = new Logger();
+
+        static void Write(string prefix, object message)
+        {
+            if (unityLogger.logEnabled) EngineLoop.Log(prefix + (message ?? "Null"));
+        }
+
+        public static void Log(object message) => Write("[Log] ", message);
+        public static void Log(object message, Object context) => Write("[Log] ", message);
+        public static void LogWarning(object message) => Write("[Warning] ", message);
+        public static void LogWarning(object message, Object context) => Write("[Warning] ", message);
+        public static void LogError(object message) => Write("[Error] ", message);
+        public static void LogError(object message, Object context) => Write("[Error] ", message);
+        public static void LogFormat(string format, params object[] args) => Write("[Log] ", string.Format(format, args));
+        public static void LogErrorFormat(string format, params object[] args) => Write("[Error] ", string.Format(format, args));
+        public static void LogException(Exception exception) => Write("[Exception] ", exception);
+    }
+}
