@@ -2,6 +2,7 @@ using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine.Purchasing;
+using questionaire;
 
 public class IAPManager : MonoBehaviour
 {

@@ -7,7 +7,7 @@ using UnityEngine.EventSystems;
 public class cm_charaController : MonoBehaviour, IPointerClickHandler
 {
     [SerializeField] private GameObject[] movePositions = null;
-    [SerializeField] private cm_chara chara = null;
+    [SerializeField] private valsara.cm_chara chara = null;
     [SerializeField] private GameObject effect = null;
     [SerializeField] private GameObject fieldGetMoneyWrap = null;
     [SerializeField] private field_howGetMoney fieldGetMoney = null;

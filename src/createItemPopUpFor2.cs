@@ -1,5 +1,4 @@
 using System.Linq;
-using valsara.nekoStory;
 using valsara.inDirectoryCreateScriptable;
 using UnityEngine;
 using UnityEngine.UI;

@@ -98,7 +98,7 @@ public class dataManager : MonoBehaviour{
 		}
 		PlayerPrefs.SetString(versionNamePrfx,Application.version);
 		if(isNewVersion){
-			updateManager.instantiate.update_firstFixed();
+			valsara.updateManager.instantiate.update_firstFixed();
 		}
 
 		StartCoroutine(autoSave());
@@ -348,7 +348,7 @@ public class dataManager : MonoBehaviour{
 			if(saveObj.levelGoalCount[key] >= levelState.param[index].count){
 				//達成．．
 				comvertToContentsTypeAndAddItemData(levelState.param[index].release[0], levelState.param[index].release_count[0]);
-				gameManager.instance.levelStateEvent((levelState.param[index]).goal , index);
+				gameManager.instance.levelStateEvent.Invoke((levelState.param[index]).goal , index);
 				//ここからレベル全部クリアしたかどうかを１つずつ見ていく
 				isGoal = true;
 			}
@@ -381,7 +381,7 @@ public class dataManager : MonoBehaviour{
 					comvertToContentsTypeAndAddItemData(levelState.param[curLevelIndex].release[i3], levelState.param[curLevelIndex].release_count[i3]);
 				}
 
-				gameManager.instance.levelUpEvent(result,curLevelIndex);
+				gameManager.instance.levelUpEvent.Invoke(result,curLevelIndex);
 				Analytics.levelUp(levelState.param[curLevelIndex].level);
 				//saveDataを使うので呼ばないとだめ
 				if(curLevelIndex == 3){
@@ -526,7 +526,7 @@ public class dataManager : MonoBehaviour{
 		}
 
 		if(newType != contentsType.empty && newType != contentsType.money) {
-			if(isNew == true)gameManager.instance.newEvent(newType,contentID,isNew);
+			if(isNew == true)gameManager.instance.newEvent.Invoke(newType,contentID,isNew);
 		}
 		if(isNew && levelGoalStr != string.Empty){
 			Analytics.unlockItem(levelGoalStr ,levelGoalDispParam);

@@ -70,7 +70,7 @@ public class field_present : MonoBehaviour, IPointerClickHandler {
         admobManager.instance.admobEvent.RemoveListener(admobEvent);
         yesNobox.instance.setText(string.Format("<size=22>{0}{1}</size>\n{2}", gameManager.instance.PresentGetMoney, nekoLangs.COIN.load(), nekoLangs.PRESENT_GET_COIN.load()), nekoLangs.COMMON_CLOSE.load());
         yesNobox.instance.setActive(true);
-        soundManager.instance.PlaySe("get_present");
+        soundManager.instance.PlaySe("get_present", soundManger_clipState.SE);
 
         var allPos = present.transform.position;              // オブジェクトのポジションを上げて表示
         allPos.y += 1.5f;

@@ -36,7 +36,7 @@ public class field_setFood : MonoBehaviour {
         get {
             if (foodID == -1) {
                 foreach (var item in dataManager.instance.saveObj.foodSituation) {
-                    if (item.Value != itemSituation.fail) {
+                    if (item.Value != itemSituation.SALE) {
                         foodID = item.Key;
                     }
                 }

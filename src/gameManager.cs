@@ -1,4 +1,3 @@
-using Event;
 using valsara.common;
 using Valsara.lang;
 using System;
@@ -123,6 +122,10 @@ public class gameManager : MonoBehaviour
     }
 
     public int money { get; private set; }
+
+    // How many times the visiting bunny walked off the screen (cm_chara).
+    public int nowAddressLoadCount { get; private set; }
+    public void addNowAddressLoadCount() { nowAddressLoadCount++; }
 
     readonly public int sharaServiceSecondStoryID = 1;
 
@@ -706,7 +709,7 @@ public class gameManager : MonoBehaviour
         }, (type) =>
         {
             //接続不可
-            if (type == hyoukaApp.failType.NotConnect)
+            if (type == hyoukaApp.failType.noNetwork)
             {
                 NativeMessenger.ShowAlert(nekoLangs.ERRO_CANT_CONNECT.load(), () => { });
             }

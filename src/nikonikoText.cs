@@ -93,7 +93,7 @@ public class nikonikoText : MonoBehaviour
 		if (prefabScripts.Count > 0 && !isStandByOk ) {
 			for (int i = 0; i < prefabScripts.Count; i++)
 			{
-				if (prefabScripts[i].animState() != anim_state.end)
+				if (prefabScripts[i].animState() != nikonikoTextPrefab.AnimState.idle)
 				{
 					return;
 				}
@@ -139,7 +139,7 @@ public class nikonikoText : MonoBehaviour
 		if (prefabScripts.Count>0) {
 			for (int i = 0; i < prefabScripts.Count; i++)
 			{
-				if (prefabScripts[i].animState() == anim_state.end)
+				if (prefabScripts[i].animState() == nikonikoTextPrefab.AnimState.idle)
 				{
 					return prefabScripts[i];
 				}

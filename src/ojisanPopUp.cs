@@ -1,5 +1,4 @@
 using System.Collections;
-using valsara.nekoStory;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -1,4 +1,3 @@
-using valsara.nekoStory;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -151,7 +151,8 @@ public static class saveMsgPack
 			using (var memoryStream = new MemoryStream(src))
 			using (var cs = new CryptoStream(memoryStream, decryptor, CryptoStreamMode.Read))
 			{
-				cs.Read(dst, 0, dst.Length);
+				int n, read = 0;
+				while ((n = cs.Read(dst, read, dst.Length - read)) > 0) read += n;
 			}
 		}
 	}

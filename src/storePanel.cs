@@ -476,7 +476,7 @@ public class storePanel : menuPanel
 
     void clickBuyBtnFood()
     {
-        if (dataManager.instance.saveObj.foodSituation[popUpFood.foodID] == foodSituation.SOLDOUT)
+        if (dataManager.instance.saveObj.foodSituation[popUpFood.foodID] == itemSituation.SALE)
         {
             //お金が足りない表示
             this.animateMenuPanels.showMoneyRecommend();

@@ -48,7 +48,7 @@ public class tutorialControler : MonoBehaviour
     {
         if (!dataManager.instance.saveObj.finishFirstStory) return;    
 
-        if (!dataManager.instance.saveObj.itemSituation.ContainsKey(cushionId) || dataManager.instance.saveObj.itemSituation.ContainsKey(cushionId) && dataManager.instance.saveObj.itemSituation[cushionId] == status.@lock)
+        if (!dataManager.instance.saveObj.itemSituation.ContainsKey(cushionId) || dataManager.instance.saveObj.itemSituation.ContainsKey(cushionId) && dataManager.instance.saveObj.itemSituation[cushionId] == itemSituation.NONE)
         tutorialEvent(tutorialType.noGohan, cushionId);
         else if (!dataManager.instance.saveObj.hasItemPos.ContainsValue(cushionId))
         tutorialEvent(tutorialType.setItem, cushionId);

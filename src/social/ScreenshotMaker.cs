@@ -8,7 +8,7 @@ using Debugger = VoxelBusters.Utility.Debug;
 #endif
 namespace social {
     public class ScreenshotMaker : MonoBehaviour {
-        static readonly string screenShotDefaultName = "playgamescreenshot";
+        internal static readonly string screenShotDefaultName = "playgamescreenshot";
 
         //最大7秒画像データ取得失敗だとして
         static readonly float waitForFileTime = 7f;

@@ -53,6 +53,7 @@ namespace AssetBundles
         {
             if (!Online || !Directory.Exists(BundlesPath))
             {
+                manifest = null;
                 Debug.LogError("AssetBundleManager: cannot get the manifest from " + BaseDownloadingURL + " (" + BundlesPath + ")");
                 return;
             }

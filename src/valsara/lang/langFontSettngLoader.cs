@@ -6,7 +6,6 @@
 using UnityEngine;
 using UnityEngine.UI;
 using System.Linq;
-using Valsara.json;
 
 namespace Valsara.lang{
 	[RequireComponent(typeof(UnityEngine.UI.Text))]

@@ -5,7 +5,6 @@
  */
 using UnityEngine;
 using UnityEngine.UI;
-using Valsara.json;
 namespace Valsara.lang{
 	public class langSpriteLoader:MonoBehaviour,IAutolangSpriteLoader{
 		private SpriteRenderer sRender;

@@ -5,7 +5,6 @@
  */
 using UnityEngine;
 using UnityEngine.UI;
-using Valsara.json;
 namespace Valsara.lang{
 	[RequireComponent(typeof(UnityEngine.UI.Text))]
 	[RequireComponent(typeof(langFontSettngLoader))]
