@@ -1,0 +1,27 @@
+using UnityEngine;
+
+// Drives the game through the player, as a person at the console would. Shared by every test file: only append.
+public static class Play
+{
+    // A new game: no save, the player boots the loading scene and runs on into the field.
+    public static void NewGame()
+    {
+        TestEnv.FreshSave();
+        Player.Start();
+    }
+
+    // Quits (the game saves) and starts the player again on the same save.
+    public static void Restart()
+    {
+        Player.Command("quit");
+        Player.Start();
+    }
+
+    public static string Do(string command) => Player.Command(command);
+
+    public static saveData Save => dataManager.instance.saveObj;
+
+    public static int Money => dataManager.instance.saveObj.money;
+
+    public static void Wait(float seconds) => EngineLoop.Run(seconds);
+}
