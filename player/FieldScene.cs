@@ -22,16 +22,17 @@ public static class FieldScene
 
         var gm = W.Obj("gameManager", null, typeof(gameManager)).GetComponent<gameManager>();
         W.Set(gm, "freeFlyerNextWaitTime", 20);
-        W.Set(gm, "freeFlyerAutoClickTime", 20);
+        W.Set(gm, "freeFlyerAutoClickTime", 10); // shorter than the 20 s cooldown Start sets, so the panel shows what is left of it
         W.Set(gm, "buyFlyerAutoClickTime", 20);
-        W.Set(gm, "autoClickCharaAddSpeed", 2f);
+        W.Set(gm, "autoClickCharaAddSpeed", 1f);
         W.Set(gm, "bannerShowLevel", 2);
         W.Set(gm, "roomAddFlyerTime", 2);
         W.Set(gm, "buyFliyerMaxCount", 3);
         W.Set(gm, "presentGetMoney", 100);
         W.Set(gm, "omochiGetMoney", 50);
         W.Set(gm, "omochiNextShowTime", 600);
-        W.Set(gm, "buyItemsIAP", new[] { "flyer_ticket", "coin_small", "coin_middle", "coin_large" });
+        // buyCoinPanel reads a pack's coins from the digits of its store title, which the billing stand-in makes from the id
+        W.Set(gm, "buyItemsIAP", new[] { "flyer_ticket", "coin_1200", "coin_3600", "coin_8000" });
         W.Set(gm, "charaSharePrice", 50);
         W.Set(gm, "secondStoryOpenCharaCount", 5);
         W.Set(gm, "appStoreUrl", "https://example.com/store/ios");
@@ -78,9 +79,11 @@ public static class FieldScene
         sound.bgmSource = Source("bgmSource", sound.transform);
         sound.bgmEffect = Source("bgmEffect", sound.transform);
         sound.bgmSource2 = Source("bgmSource2", sound.transform);
+        sound.bgmSource.loop = sound.bgmSource2.loop = true;
         sound.seSources = new[] { Source("se0", sound.transform), Source("se1", sound.transform), Source("se2", sound.transform), Source("se3", sound.transform) };
         sound.bgmEffectSouceName = new[] { "forest_birds" };
         W.Obj("timeManager", null, typeof(timeManager));
+        W.Obj("IAPManager", null, typeof(IAPManager));
 
         // ---- the field ----
         var room = W.Obj("room", null, typeof(SpriteRenderer));

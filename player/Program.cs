@@ -48,6 +48,7 @@ public static class Player
         var flags = System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Public;
         (t.GetField("handlers", flags)?.GetValue(null) as System.Collections.IList)?.Clear();
         t.GetField("OnClickBackEmptyContents", flags)?.SetValue(null, (Action)delegate { });
+        typeof(IAPManager).GetProperty("instance").SetValue(null, null);
     }
 
     public static string Command(string line)
@@ -215,6 +216,9 @@ public static class Player
         if (gameManager.instance != null && gameManager.instance.closeToOpenSeconds > 0)
             sb.AppendLine($"time away {gameManager.instance.closeToOpenSeconds} s");
         }
+        var snd = soundManager.instance;
+        if (snd != null)
+            sb.AppendLine($"sound bgm {(snd.onBgm ? "on" : "off")}, se {(snd.onSe ? "on" : "off")}, music {(snd.bgmSource.isPlaying ? snd.bgmSource.clip.name : "none")}, mixer {(snd.Mixer.LastSnapshots.Length > 0 ? snd.Mixer.LastSnapshots[0].name : "all")}");
         var cam = Camera.main;
         if (cam != null && fieldSean.instance != null)
             sb.AppendLine($"camera {cam.transform.position.x:0.0},{cam.transform.position.y:0.0} size {cam.orthographicSize:0.0}");
@@ -226,6 +230,8 @@ public static class Player
                 if (child.gameObject.activeSelf) panels.Add(child.name);
         }
         if (panels.Count > 0) sb.AppendLine("shown: " + string.Join(", ", panels));
+        var menu = UnityEngine.Object.FindObjectOfType<animateMenuPanels>();
+        if (menu != null && menu.nowOpenPage != panelName.empty) sb.AppendLine("open panel: " + menu.nowOpenPage);
         var texts = new List<string>();
         foreach (var t in UnityEngine.Object.FindObjectsOfType<Text>())
         {
@@ -252,11 +258,13 @@ public static class Program
     {
         Player.Start(args.Length > 0 ? args[0] : "loading");
         string line;
-        while (!Player.Quit && (line = Console.ReadLine()) != null)
+        // ends on "quit", at the end of input, or when the game itself quits (Application.Quit, after saving)
+        while (!Player.Quit && !EngineLoop.QuitRequested && (line = Console.ReadLine()) != null)
         {
             if (line.Trim().Length == 0) continue;
             Console.Write(Player.Command(line));
         }
-        if (!Player.Quit) Console.Write(Player.Command("quit"));
+        if (EngineLoop.QuitRequested) Console.WriteLine("the game quit");
+        else if (!Player.Quit) Console.Write(Player.Command("quit"));
     }
 }

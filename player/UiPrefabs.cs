@@ -14,10 +14,11 @@ public static class UiPrefabs
         Resources.Register("player/completeChara", () => Go("completeChara", null, typeof(Image)));
     }
 
-    // both tutorial scripts, with the slide page of tutorialControler (hidden until the first story is read)
+    // tutorialControler with its slide page (hidden until the first story is read); the older tutorialManager script
+    // follows the same tutorialEvent, so the prefab holds only one of them, or story 0 and every step would run twice
     static UnityEngine.Object Tutorial()
     {
-        var root = Tagged(Go("tutorialManager", null, typeof(tutorialManager), typeof(tutorialControler)), "tutorial");
+        var root = Tagged(Go("tutorialManager", null, typeof(tutorialControler)), "tutorial");
         var bg = Go("tutorialBg", root.transform, typeof(Image));
         var next = Go("tutorialNextBtn", bg.transform, typeof(Image), typeof(Button));
         Label("Text", next.transform, "Next");

@@ -186,15 +186,17 @@ public static class UiScene
         // story gallery and reader
         var stp = Add<storyPanel>(Go("storyPanel", pt));
         var storyInner = Go("storyInner", stp.transform, false);
-        var mainWrap = Go("mainStoryWrap", storyInner.transform);
+        // the later sibling is drawn on top: main first shown, each tab tap moves the shown one to the back (subStoryPanel.clickPanel)
         var subWrap = Go("subStoryWrap", storyInner.transform);
+        var mainWrap = Go("mainStoryWrap", storyInner.transform);
         var bord = StoryBord(c);
         var blackView = Img("storyBlackView", c);
         blackView.gameObject.SetActive(false);
         Set(stp, "wrap", storyInner, "backBtn", Btn("storyBackBtn", storyInner.transform, "Close", 90), "animateMenuPanels", amp, "type", panelName.story,
             "storyBord", bord, "storyPrefab", Icons<storyPanelIcons>("storyIcon", mainWrap.transform, Stories("story/main")),
             "getStoryCount", Txt("getStoryCount", storyInner.transform), "blackView", blackView, "inner", Add<storyPanel_inner>(storyInner));
-        var ssub = Add<subStoryPanel>(Go("subStoryPanel", storyInner.transform));
+        // outside the inner (which starts hidden): its Awake must follow sub-story unlocks and reads from the start
+        var ssub = Add<subStoryPanel>(Go("subStoryPanel", stp.transform));
         Set(ssub, "storyPanel", stp, "changePanelBtns", new[] { Btn("storyTabBtn", storyInner.transform, "Main/Sub") },
             "changePanelWraps", new[] { mainWrap, subWrap }, "totalStoryCount", Txt("totalStoryCount", storyInner.transform),
             "storyPrefab", Icons<storyPanelIcons>("subStoryIcon", subWrap.transform, Stories("story/sub")));
@@ -239,8 +241,15 @@ public static class UiScene
         // coin shop (only with gameManager.USE_IAP)
         var bcp = Add<buyCoinPanel>(Go("buyCoinPanel", pt));
         var bcInner = Go("buyCoinInner", bcp.transform, false);
+        var packs = new buyCoinContent[3];
+        for (int i = 0; i < packs.Length; i++)
+        {
+            packs[i] = Add<buyCoinContent>(Go("coinPack" + i, bcInner.transform));
+            Set(packs[i], "itemNameTxt", Txt("coinPackName", packs[i].transform), "itemPriceTxt", Txt("coinPackPrice", packs[i].transform),
+                "btn", Btn("coinPackBtn" + i, packs[i].transform, "Buy"), "loading", Txt("coinPackLoading", packs[i].transform, "Loading").gameObject);
+        }
         Set(bcp, "wrap", bcInner, "backBtn", Btn("buyCoinBackBtn", bcInner.transform, "Close", 90), "animateMenuPanels", amp, "type", panelName.buyCoin,
-            "Innner", Add<buyCoinPanel_Inner>(bcInner), "BuyMoneyBtn", Btn("buyMoneyBtn", bcInner.transform, "Buy"));
+            "Innner", Add<buyCoinPanel_Inner>(bcInner), "BuyMoneyBtn", Btn("buyMoneyBtn", bcInner.transform, "Buy"), "buyCoinContents", packs);
 
         W.Set(mb, "animateMenuPanels", amp);
         Set(amp, "blackBg", blackBg, "store", storeInner, "charaPanel", charaInner, "storyPanel", storyInner, "flyerPanel", flyerInner,

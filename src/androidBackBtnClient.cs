@@ -62,8 +62,9 @@ public class androidBackBtnClient : MonoBehaviour
 			OnClickBackEmptyContents();
 			return;
 		}
-		doHandler(handlers.Count - 1);
-		disposeHandler(handlers.Count - 1);
+		var idx = handlers.Count - 1;
+		doHandler(idx);
+		disposeHandler(idx);
 	}
 
 	static void doHandler(int idx)

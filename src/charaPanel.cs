@@ -29,7 +29,7 @@ public class charaPanel : menuPanel
         {
             if (charaPrefab[item].item.activeInHierarchy)
             {
-                return;
+                continue;
             }
             charaPrefab[item].ItemSprite.sprite = dataManager.instance.loadSprite(contentsType.chara, dataManager.instance.charaSprite.chara[dataManager.instance.charaState.param[item].sprite].walkImgName[0]);
             charaPrefab[item].item.SetActive(true);

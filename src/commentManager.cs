@@ -398,7 +398,7 @@ public class commentManager : MonoBehaviour
             var split = txt.txt.Split(new string[]{houmonPrfx}, System.StringSplitOptions.None);
             txt.txt = split[0] + dataManager.instance.saveObj.openCloseApp.ToString() + split[1];
             show_txtContents(txt);
-            showComment_string(loopCommentName[2],-1, 2);
+            showComment_string(loopCommentName[1],-1, 2);
         }else if(!dataManager.instance.saveObj.hasTutorial){
             var txt = get_txtContents(commentSheetName.hanyou, 5);
             var split = txt.txt.Split(new string[]{houmonPrfx}, System.StringSplitOptions.None);

@@ -61,7 +61,7 @@ public class createFoodPopUp : popUpContents
 		nameTxt.text = dataManager.instance.foodState.param[itemKey].name;
         discTxt.text = dataManager.instance.foodState.param[itemKey].disc;
         priceTxt.text = dataManager.instance.foodState.param[itemKey].price.ToString("#,0");
-		sprite.sprite = dataManager.instance.loadSprite(contentsType.food, dataManager.instance.foodState.param[dataManager.instance.itemState.param[itemKey].sprite].foodImgName);
+		sprite.sprite = dataManager.instance.loadSprite(contentsType.food, dataManager.instance.foodState.param[dataManager.instance.foodState.param[itemKey].sprite].foodImgName);
 		foodID = dataManager.instance.foodState.param[itemKey].sprite;
 
         changeBtnState((int)dataManager.instance.saveObj.foodSituation[itemKey]);

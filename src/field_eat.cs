@@ -174,7 +174,7 @@ public class field_eat : fieldPos
     // 前を見たりする
     public bool comChara()
     {
-        if (!food.hasFood || chara != null || !beforeObj.isMoveFinish)
+        if (!food.hasFood || chara != null || beforeObj == null || !beforeObj.isMoveFinish)
             return false;
 
         if (beforeObj != null && beforeObj.chara != null)

@@ -86,7 +86,8 @@ public class field_itemManager : MonoBehaviour
                 yield break;
             }
 
-            positions[e.Current].setItem(dataManager.instance.saveObj.hasItemPos[e.Current]);
+            if (!positions[e.Current].hasItemID(dataManager.instance.saveObj.hasItemPos[e.Current]))
+                positions[e.Current].setItem(dataManager.instance.saveObj.hasItemPos[e.Current]);
             yield return null;
         }
     }

@@ -75,7 +75,7 @@ public class field_itemPosCoinBox : MonoBehaviour, IPointerClickHandler
     {
         yield return new WaitForSeconds(delay);
 
-        if (showPriceAry.Count == 0)
+        while (showPriceAry.Count == 0)
         {
             yield return null;
         }

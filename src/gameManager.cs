@@ -195,7 +195,7 @@ public class gameManager : MonoBehaviour
         {
             dataManager.instance.saveObj.showFlyerBtn = true;
             flyerBtn.SetActive(true);
-            commentManager.instance.newEvent(contentsType.level);
+            commentManager.instance.newEvent(contentsType.level, 0);
         }));
     }
 

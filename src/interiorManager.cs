@@ -29,7 +29,7 @@ public class interiorManager : MonoBehaviour
 				{
 					for(int j = 0; j < dataManager.instance.interiorState.param.Count;j++)
 					{
-						if(dataManager.instance.interiorState.param[j].interiorID != (int)type && dataManager.instance.interiorState.param[j].position == (int)postType)
+						if(dataManager.instance.interiorState.param[j].sprite == x.Key && dataManager.instance.interiorState.param[j].interiorID != (int)type && dataManager.instance.interiorState.param[j].position == (int)postType)
 						{
 							dataManager.instance.saveObj.interiorSituation[x.Key] = itemSituation.DISABLE;		
 						}

@@ -302,7 +302,7 @@ public class levelUpPanel : menuPanel
         }
         else
         {
-            txt = (content.count - dataManager.instance.saveObj.levelGoalCount[(int)content.goal]).ToString();
+            txt = (content.count - nowCount).ToString();
         }
 
         script.howCountTxt.text = txt;
@@ -343,10 +343,11 @@ public class levelUpPanel : menuPanel
                     return;
                 }
 
+                bool hasLevelUpStory = dataManager.instance.saveObj.showLevelUpStory != -1;
                 close();
 
                 //演出中でないかつ、テストフィールドでない場合は戻す
-                if (currentPanel != panelName.empty && dataManager.instance.saveObj.showLevelUpStory != -1)
+                if (currentPanel != panelName.empty && hasLevelUpStory)
                 {
                     animateMenuPanels.show(currentPanel);
                 }

@@ -81,6 +81,7 @@ public class levelUpPopUp : MonoBehaviour,IAndroidBackBtnHandler {
 					if(storyID == gameManager.instance.sharaServiceSecondStoryID && dataManager.instance.saveObj.hasStory[gameManager.instance.sharaServiceSecondStoryID] == false ){
 						showGoalObj[i].SetActive (false);
 						storyBtn.gameObject.SetActive (false);
+						str = string.Empty;
 					}
 					break;
 				case levelDataGoal.money:

@@ -63,6 +63,7 @@ public class setGoodsPanel : menuPanel
                 itemPrefab[popUp.itemID].myID = dataManager.instance.itemState.param[popUp.itemID].sprite;
                 var sp = dataManager.instance.loadScriptableObject<sprite_inDirectoryCreateScriptable>(contentsType.item,"icon");
                 itemPrefab[popUp.itemID].ItemSprite.sprite = sp.sprites.First(x => x.name == dataManager.instance.itemState.param[popUp.itemID].spriteImg);
+                itemPrefab[popUp.itemID].tapIcon.RemoveListener(clickIcon);
                 itemPrefab[popUp.itemID].tapIcon.AddListener(clickIcon);//購入したときに情報をアップデートする
 
                 break;

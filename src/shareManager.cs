@@ -333,7 +333,7 @@ public class shareManager : MonoBehaviour
 		if (!result.IsSucceeded)
 		{
 			// スクリーンショットの保存に失敗
-			if (result.Error != null && result.Error.Type() == (ErrorType)social.errors.Type.SHARING_SCREENSHOT_IS_FAILED)
+			if (result.Error != null && result.Error.Type() == social.errors.Type.SHARING_SCREENSHOT_IS_FAILED)
 			{
 				string msg = nekoLangs.ERR_SCREENSHOT_UNKONW_MSG.load();
 

@@ -50,7 +50,7 @@ public class tutorialControler : MonoBehaviour
 
         if (!dataManager.instance.saveObj.itemSituation.ContainsKey(cushionId) || dataManager.instance.saveObj.itemSituation.ContainsKey(cushionId) && dataManager.instance.saveObj.itemSituation[cushionId] == itemSituation.NONE)
         tutorialEvent(tutorialType.noGohan, cushionId);
-        else if (!dataManager.instance.saveObj.hasItemPos.ContainsValue(cushionId))
+        else if (dataManager.instance.saveObj.hasItemPos.ContainsValue(cushionId))
         tutorialEvent(tutorialType.setItem, cushionId);
     }
 
@@ -120,6 +120,9 @@ public class tutorialControler : MonoBehaviour
                 if (count != cushionId) break;
                 setTxts(comment.param[4]);
                 setTxts(comment.param[5]);
+                endTutorial();
+                break;
+            case tutorialType.endTutorial:
                 endTutorial();
                 break;
             default:
@@ -212,9 +215,8 @@ public class tutorialControler : MonoBehaviour
     {
         dataManager.instance.saveObj.hasTutorial = false;
         gameManager.instance.tutorialEvent.RemoveAllListeners();
-        StartCoroutine(fieldSean.instance.delay(10, () => commentManager.instance.loopStart()));
+        StartCoroutine(fieldSean.instance.delay(10, () => { commentManager.instance.loopStart(); Destroy(this.gameObject); }));
         Analytics.endTutorial();
-        Destroy(this.gameObject);
     }
 
     /// <summary>

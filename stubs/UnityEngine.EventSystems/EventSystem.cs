@@ -60,10 +60,18 @@ namespace UnityEngine.EventSystems
             return false;
         }
 
+        // A world object is hit through its Collider2D (Physics2DRaycaster): not when every one it has is disabled.
+        private static bool CollidersOff(GameObject go)
+        {
+            var cols = go.GetComponents<Collider2D>();
+            foreach (var c in cols) if (c.enabled) return false;
+            return cols.Length > 0;
+        }
+
         // A tap on go: pointer down, up and click, each to the first object up the parent chain that handles it.
         public static void Tap(GameObject go)
         {
-            if (go == null || !go.activeInHierarchy) return;
+            if (go == null || !go.activeInHierarchy || (!IsUI(go) && CollidersOff(go))) return;
             var data = NewPointer(go, go.transform.position);
             pointerOverUI = IsUI(go);
             try

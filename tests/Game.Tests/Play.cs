@@ -1,3 +1,4 @@
+using System.Linq;
 using UnityEngine;
 
 // Drives the game through the player, as a person at the console would. Shared by every test file: only append.
@@ -24,4 +25,17 @@ public static class Play
     public static int Money => dataManager.instance.saveObj.money;
 
     public static void Wait(float seconds) => EngineLoop.Run(seconds);
+
+    // Quits, lets `seconds` of clock time pass (the saved close time moves back) and starts the player again.
+    public static void RestartAfter(float seconds)
+    {
+        Player.Command("quit");
+        var dm = dataManager.instance;
+        dm.systemSaveObj.closeAppTime = System.DateTime.FromBinary(System.Convert.ToInt64(dm.systemSaveObj.closeAppTime)).AddSeconds(-seconds).ToBinary().ToString();
+        dm.saveSystemData();
+        Player.Start();
+    }
+
+    // The lines now scrolling on the comment ticker.
+    public static string[] Ticker() => Object.FindObjectsOfType<nikonikoTextPrefab>().Select(p => p.GetComponentInChildren<UnityEngine.UI.Text>().text).ToArray();
 }

@@ -1,20 +1,125 @@
 using System;
+using System.Linq;
+using UnityEngine;
+using UnityEngine.UI;
+using VoxelBusters.NativePlugins.Sharing;
 using Xunit;
-using Xunit.Abstractions;
 
 public class ShareTests
 {
-    readonly ITestOutputHelper o;
-    public ShareTests(ITestOutputHelper o) { this.o = o; }
-
-    [Fact]
-    public void Explore()
+    // A game past the tutorial whose save offers the share or review event button (as after a cancelled offer); restarted so it shows.
+    static void Offered(Action<saveData> flag)
     {
         Play.NewGame();
         Play.Save.hasTutorial = false;
-        Play.Save.money = 5000;
+        flag(Play.Save);
         Play.Restart();
-        foreach (var c in new[] { "look", "tap storeBtn", "wait 1", "look", "tap item2Icon0", "wait 1", "look" })
-            o.WriteLine(Play.Do(c));
+        ShareLog.Records.Clear();
+        EngineLoop.OpenedUrls.Clear();
+    }
+
+    static bool Shown(string name) => W.N(name).activeInHierarchy;
+
+    [Fact]
+    public void SharingForCoinsPaysFiveHundredOnce()
+    {
+        Offered(s => s.shareSpecialBtn = true);
+        int before = Play.Money;
+        Play.Do("tap shereEventBtn");
+        Assert.True(Shown("sherePopUp"));
+        Assert.False(Shown("shereEventBtn"));
+
+        Play.Do("tap sherePopUp/shareBtn");
+        Play.Wait(0.5f);
+        Assert.Single(ShareLog.Records);
+        Assert.Equal(before + 500, Play.Money);
+        Assert.True(Play.Save.endSocialShare && Play.Save.shareSpecial);
+        Assert.False(Shown("sherePopUp"));
+        Assert.True(W.N("yesNoWrap").activeInHierarchy);
+
+        Play.Restart();
+        Assert.False(Shown("shereEventBtn"));
+        Assert.Equal(before + 500, Play.Money);
+    }
+
+    [Fact]
+    public void CancellingTheOfferShowsTheEventButtonAgain()
+    {
+        Offered(s => s.hyoukaSpecialBtn = true);
+        Play.Do("tap shereEventBtn");
+        Play.Do("tap sherePopUp/closeBtn");
+        Assert.False(Shown("sherePopUp"));
+        Assert.True(Shown("shereEventBtn"));
+        Assert.True(Play.Save.hyoukaSpecialBtn);
+        Assert.Empty(EngineLoop.OpenedUrls);
+    }
+
+    [Fact]
+    public void ThePlainShareAtTheStoryEndSetsEndSocialShare()
+    {
+        Play.NewGame();
+        ShareLog.Records.Clear();
+        for (int i = 0; i < 40 && Shown("nextBtn"); i++) Play.Do("tap nextBtn");
+        Play.Do("tap storyShareBtn");
+        Play.Wait(0.5f);
+        Assert.Single(ShareLog.Records);
+        Assert.True(Play.Save.endSocialShare);
+        Assert.Contains("Thank you for sharing!", Play.Ticker());
+    }
+
+    [Fact]
+    public void ReviewForCoinsPaysAfterTheStoreIsLeft()
+    {
+        Offered(s => s.hyoukaSpecialBtn = true);
+        int before = Play.Money;
+        Play.Do("tap shereEventBtn");
+        Play.Do("tap sherePopUp/shareBtn");
+        Assert.Equal(new[] { gameManager.instance.storeUrl }, EngineLoop.OpenedUrls);
+        Assert.Equal(before, Play.Money);
+
+        Play.Do("pause");
+        Play.Do("resume");
+        Assert.Equal(before + 500, Play.Money);
+        Assert.True(Play.Save.endReview && Play.Save.hyoukaSpecial);
+        Assert.False(Shown("sherePopUp"));
+
+        Play.Do("pause");
+        Play.Do("resume");
+        Assert.Equal(before + 500, Play.Money);
+    }
+
+    [Fact]
+    public void ReviewOfflineGivesTheAlertAndNothing()
+    {
+        Offered(s => s.hyoukaSpecialBtn = true);
+        int before = Play.Money;
+        Environment.SetEnvironmentVariable("UNITY_INTERNET", "none");
+        try
+        {
+            Play.Do("tap shereEventBtn");
+            Play.Do("tap sherePopUp/shareBtn");
+            Play.Do("pause");
+            Play.Do("resume");
+        }
+        finally
+        {
+            Environment.SetEnvironmentVariable("UNITY_INTERNET", null);
+        }
+        var alert = UnityEngine.Object.FindObjectsOfType<AndroidNativeMessageAdapter>().Single();
+        Assert.Equal(nekoLangs.ERRO_CANT_CONNECT.load(), alert.GetComponent<Text>().text);
+        Assert.NotNull(alert.transform.Find("AlertButton"));
+        Assert.Empty(EngineLoop.OpenedUrls);
+        Assert.Equal(before, Play.Money);
+        Assert.False(Play.Save.endReview);
+    }
+
+    [Fact]
+    public void TheScreenshotShareAttachesTheScreenAndThanks()
+    {
+        Offered(s => { });
+        Play.Do("tap screenShotBtn");
+        Play.Wait(0.5f);
+        Assert.True(ShareLog.Records.Single().ScreenShot);
+        Assert.Contains("Thank you for sharing!", Play.Ticker());
     }
 }

@@ -1,0 +1,111 @@
+using System.Linq;
+using UnityEngine;
+using UnityEngine.UI;
+using VoxelBusters.NativePlugins.Sharing;
+using Xunit;
+
+public class StoryTests
+{
+    static bool Shown(string name) => W.N(name).activeInHierarchy;
+
+    static string Text(string name) => W.N(name).GetComponent<Text>().text;
+
+    static bool HasNewBadge(string icon) => W.N(icon).transform.Cast<Transform>().Any(c => c.CompareTag("new"));
+
+    // of two siblings, the later one is drawn over the other
+    static bool OnTop(string a, string b) => W.N(a).transform.GetSiblingIndex() > W.N(b).transform.GetSiblingIndex();
+
+    [Fact]
+    public void Story0ReadsPageByPageToTheEndAndCountsTheStoryGoal()
+    {
+        Play.NewGame();
+        // no level in the data has a story goal: give the current one a goal of 20 stories
+        Play.Save.levelGoalCount[(int)levelDataGoal.story] = 0;
+        Play.Save.levelAryIndex[(int)levelDataGoal.story] = 2;
+
+        Assert.True(Shown("storyBord"));
+        Assert.Equal("Chapter 1: The empty cafe", Text("titleTxt"));
+        Assert.False(Play.Save.hasStory[0]);           // marked read as it opens
+        Assert.True(gameManager.instance.isStopTime);
+        Assert.False(Shown("storyCloseBtn"));          // a new story closes only at its end (or by the skip button)
+
+        Play.Do("tap nextBtn");
+        Assert.Equal("A little cafe stood at the edge of the forest.", Text("naration"));
+        Play.Do("tap nextBtn");
+        Play.Do("tap nextBtn");
+        Assert.False(Shown("nextBtn"));
+        Assert.True(Shown("storyCloseBtn"));
+        Assert.True(Shown("storyShareBtn"));
+
+        Play.Do("tap storyCloseBtn");
+        Assert.False(Shown("storyBord"));
+        Assert.False(gameManager.instance.isStopTime);
+        Assert.True(Play.Save.finishFirstStory);
+
+        // the new story counts when the gallery is closed
+        Play.Do("tap storyPanelBtn");
+        Assert.False(HasNewBadge("storyIcon0"));
+        Assert.True(OnTop("mainStoryWrap", "subStoryWrap"));
+        Play.Do("tap storyTabBtn");
+        Assert.True(OnTop("subStoryWrap", "mainStoryWrap"));
+        Play.Do("tap storyBackBtn");
+        Assert.Equal(1, Play.Save.levelGoalCount[(int)levelDataGoal.story]);
+    }
+
+    [Fact]
+    public void BuyingTheBoxUnlocksSubStory1AndThePopupOpensIt()
+    {
+        Play.NewGame();
+        Play.Do("tap afterReadBtn");
+        Play.Save.money = 1000;
+        Play.Save.hasItem[3] = true;
+        Play.Save.itemSituation[3] = itemSituation.SALE;
+        Play.Restart();
+
+        Play.Do("tap storeBtn");
+        Play.Do("tap itemIcon3");
+        Play.Do("tap createItemPopUp/buyBtn");
+        Assert.True(Shown("showSubStoryPopUp"));
+        Assert.True(Play.Save.hasSubStory[1]);
+        Assert.True(W.N("subStoryIcon1").GetComponent<Button>().interactable);
+
+        Play.Do("tap showSubStoryPopUp/shareBtn");
+        Play.Wait(1);
+        Assert.False(Shown("showSubStoryPopUp"));
+        Assert.True(Shown("storyBord"));
+        Assert.Equal("Side story 2: The box", Text("titleTxt"));
+        Assert.False(Play.Save.hasSubStory[1]);        // read: no "new" badge left
+        Assert.False(HasNewBadge("subStoryIcon1"));
+    }
+
+    [Fact]
+    public void SharingACharaPaysOnceAndHidesTheButton()
+    {
+        Play.NewGame();
+        Play.Do("tap afterReadBtn");
+        Play.Do("tap charaPanelBtn");
+        Assert.Equal("1", Text("getCharaCount"));
+        Play.Do("tap charaIcon0");
+        Assert.Equal("Tama", Text("createCharaPopUp/nameTxt"));
+        Assert.True(Shown("createCharaPopUp/shareBtn"));
+
+        ShareLog.Records.Clear();
+        Play.Do("tap createCharaPopUp/shareBtn");
+        Play.Wait(0.5f);
+        int price = gameManager.instance.CharaSharePrice;
+        Assert.Equal(price, Play.Money);
+        Assert.True(Play.Save.endShareChara[0]);
+        Assert.False(Shown("createCharaPopUp/shareBtn"));
+        var shared = Assert.Single(ShareLog.Records);
+        int manga = Play.Save.mangaIndex[0];
+        Assert.EndsWith($"/chara/share_{manga}.png", shared.ImagePath);
+        Assert.StartsWith(dataManager.instance.shareCharaTxt[manga], shared.Text);
+
+        // opened again, the chara offers no second share
+        Play.Do("tap yesBtn");
+        Play.Do("tap popUp/closeBtn");
+        Play.Do("tap charaIcon0");
+        Assert.Contains("hidden", Play.Do("tap createCharaPopUp/shareBtn"));
+        Assert.Equal(price, Play.Money);
+    }
+}

@@ -1,0 +1,107 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+public class TutorialTests
+{
+    // every line the comment ticker starts, in order (a line is noted when a ticker text starts moving or changes)
+    readonly List<string> ticker = new List<string>();
+    Dictionary<nikonikoTextPrefab, string> moving = new Dictionary<nikonikoTextPrefab, string>();
+
+    void Note()
+    {
+        var now = UnityEngine.Object.FindObjectsOfType<nikonikoTextPrefab>()
+            .Where(p => p.animState() != nikonikoTextPrefab.AnimState.idle)
+            .ToDictionary(p => p, p => p.GetComponentInChildren<UnityEngine.UI.Text>().text);
+        ticker.AddRange(now.Where(p => !moving.TryGetValue(p.Key, out var t) || t != p.Value).Select(p => p.Value));
+        moving = now;
+    }
+
+    string Do(string command)
+    {
+        var said = Play.Do(command);
+        Note();
+        return said;
+    }
+
+    // runs on until `done` holds, at most `seconds`
+    void RunUntil(Func<bool> done, float seconds)
+    {
+        for (float end = Time.time + seconds; !done() && Time.time < end;)
+        {
+            EngineLoop.Frame();
+            Note();
+        }
+        Assert.True(done(), "ticker: " + string.Join(" | ", ticker));
+    }
+
+    static string[] Lines(int step) => Resources.Load<comment_tutorial>("languageData/commentTutorial/English").param[step].comment;
+
+    static GameObject Tutorial => GameObject.FindWithTag("tutorial");
+
+    // buys the given cushion in the store, then sets it on the first toy slot
+    void BuyAndPlaceCushion()
+    {
+        Do("tap storeBtn");
+        Do("tap itemIcon0");
+        Do("tap createItemPopUp/buyBtn");
+        Assert.Equal(itemSituation.BUY, Play.Save.itemSituation[0]);
+        Assert.True(Play.Save.hasTutorial);
+        Do("tap createItemPopUp/buyBtn");
+        Do("tap itemPosition0");
+        Assert.Contains(0, Play.Save.hasItemPos.Values);
+    }
+
+    [Fact]
+    public void ANewGameRunsTheTutorialOnceFromStoryZeroToTheTickerLoops()
+    {
+        Play.NewGame();
+        Note();
+        // story 0 opened once: still unread, so it offers only the skip button, not the close button
+        Assert.True(W.N("storyBord").activeSelf);
+        Assert.False(W.N("storyCloseBtn").activeSelf);
+        Do("tap afterReadBtn");
+        Assert.True(Play.Save.finishFirstStory);
+        Assert.True(Tutorial.transform.Find("tutorialBg").gameObject.activeSelf);
+        for (int i = 0; i < 4; i++) Do("tap tutorialNextBtn");
+        Assert.False(Tutorial.transform.Find("tutorialBg").gameObject.activeSelf);
+
+        // the empty-plate steps: the first one hints, the second gives the cushion
+        Do("tap table0_food");
+        RunUntil(() => ticker.Contains(Lines(1)[0]), 40);
+        Assert.False(Play.Save.hasItem.ContainsKey(0));
+        Do("tap table0_food");
+        RunUntil(() => ticker.Contains(Lines(2)[0]), 40);
+        Assert.Equal(itemSituation.SALE, Play.Save.itemSituation[0]);
+        Do("tap closeBtn"); // the level-up popup the two plates brought
+
+        BuyAndPlaceCushion();
+        Assert.False(Play.Save.hasTutorial);
+        // ten seconds on the tutorial is gone and the ticker's own loops run (a default chatter line within a minute)
+        var chatter = Resources.Load<comment>("languageData/comment/English").sheets.First(s => s.name == "defaultTolk").list.Select(l => l.comment).ToList();
+        RunUntil(() => Tutorial == null && ticker.Any(chatter.Contains), 70);
+
+        // every tutorial line was said once, in order
+        var steps = Enumerable.Range(0, 6).SelectMany(Lines).ToList();
+        Assert.Equal(steps, ticker.Where(steps.Contains).ToList());
+    }
+
+    [Fact]
+    public void ARestartAfterTheCushionIsGivenResumesTheTutorial()
+    {
+        Play.NewGame();
+        Play.Do("tap afterReadBtn");
+        // the two empty plates have given the cushion
+        Play.Save.hasItem[0] = true;
+        Play.Save.itemSituation[0] = itemSituation.SALE;
+        Play.Save.money = 100;
+        Play.Restart();
+        Assert.True(Play.Save.hasTutorial);
+        Assert.NotNull(Tutorial);
+
+        BuyAndPlaceCushion();
+        Assert.False(Play.Save.hasTutorial);
+    }
+}
