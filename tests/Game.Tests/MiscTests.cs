@@ -1,93 +1,201 @@
-using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using UnityEngine;
+using UnityEngine.Purchasing;
+using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
-using Xunit.Abstractions;
 
 public class MiscTests
 {
-    readonly ITestOutputHelper o;
-    public MiscTests(ITestOutputHelper o) { this.o = o; }
-
-    void Run(params string[] cmds)
+    [Fact]
+    public void TheBackKeyClosesTheTopPopupThenOffersToQuit()
     {
-        foreach (var c in cmds) o.WriteLine("> " + c + "\n" + Play.Do(c));
+        Play.NewGame();
+        Play.Do("back");
+        Assert.False(W.N("storyBord").activeSelf);
+        // a level-up that unlocks story 4: closing its popup asks to share (sherePopUp); the level data has no such level, so the popup is fed one
+        W.N("levelUpPopUp").GetComponent<levelUpPopUp>().setContents(new status_level.Param
+        {
+            level = 3,
+            release = new[] { levelDataGoal.story, levelDataGoal.empty, levelDataGoal.empty },
+            release_count = new[] { 4, 0, 0 },
+        });
+        Play.Wait(1);
+        Play.Do("back");
+        Assert.False(W.N("levelUpPopUp").activeSelf);
+        Assert.True(W.N("sherePopUp").activeSelf);
+        Play.Do("back");
+        Assert.False(W.N("sherePopUp").activeSelf);
+        Assert.False(yesNobox.instance.isUse);
+
+        Play.Do("back");
+        Assert.True(yesNobox.instance.isUse);
+        Play.Save.money = 77;
+        Play.Do("tap yesBtn");
+        Play.Wait(0.1f);
+        Assert.True(EngineLoop.QuitRequested);
+        Assert.Equal(77, saveMsgPack.load<saveData>().money);
     }
-    void Ex() { foreach (var l in EngineLoop.Logs.Where(l => l.Contains("Exception"))) o.WriteLine(l); }
 
     [Fact]
-    public void ExploreIap()
+    public void AnHourAwayPaysTheMealsOnThePlates()
+    {
+        Play.NewGame();
+        Play.Do("back");
+        Play.Do("tap table0_food");
+        var food = W.N("table0_food").GetComponent<field_food>();
+        for (float end = Time.time + 5f; !food.hasFood && Time.time < end;) EngineLoop.Frame();
+        int meals = food.getEatCount(), before = Play.Money;
+        Assert.Equal(2, meals);
+
+        Play.Do("away 3600");
+        Play.Wait(0.5f);
+        Assert.InRange(gameManager.instance.closeToOpenSeconds, 3600, 3610);
+        Assert.Equal(before + meals * food.Money, Play.Money);
+        Assert.False(food.hasFood);
+    }
+
+    [Fact]
+    public void ADragMovesTheCameraWithinItsArea()
+    {
+        Play.NewGame();
+        Play.Do("back");
+        var cam = Camera.main;
+        var start = cam.transform.position;
+        Play.Do("drag 500 500 300 300");
+        Assert.True(cam.transform.position.x > start.x && cam.transform.position.y > start.y);
+
+        Play.Do("drag 500 500 -5000 -5000");
+        Play.Do("pinch 4");
+        Play.Wait(3);
+        var ctl = Object.FindObjectOfType<field_cameraDandP>();
+        var area = (float[])W.Get(ctl, "moveArea"); // top, right, bottom, left
+        Assert.InRange(cam.transform.position.x, area[3], area[1]);
+        Assert.InRange(cam.transform.position.y, area[2], area[0]);
+        Assert.InRange(cam.orthographicSize, (float)W.Get(ctl, "minZoom"), (float)W.Get(ctl, "maxZoom"));
+        Assert.True(cam.orthographicSize < 9f);
+    }
+
+    // one frame, closing a level-up popup when its close button shows (served plates reach level goals, and the popup stops the time)
+    static void Frame()
+    {
+        if (W.N("levelUpPopUp/closeBtn").activeInHierarchy) Play.Do("tap levelUpPopUp/closeBtn");
+        EngineLoop.Frame();
+    }
+
+    [Fact]
+    public void TheOjisanRefillsPlatesWhilePaidFor()
+    {
+        Play.NewGame();
+        Play.Save.isOjisanUnlock = true;
+        Play.Save.money = 1000;
+        Play.Restart();
+        Play.Do("back");
+        Assert.True(W.N("ojisanBody").activeSelf);
+        Play.Do("tap field_ojisan");
+        Assert.True(W.N("ojisanPopUpWrap").activeSelf);
+
+        var popup = W.N("ojisanPopUp").GetComponent<ojisanPopUp>();
+        int price = ((ojisanPopUp.btnStatus[])W.Get(popup, "btns"))[0].price * Play.Save.tableCount;
+        Play.Do("tap ojisanBtn0");
+        Assert.Equal(1000 - price, Play.Money);
+        Assert.True(W.N("ojisanStatusWrap").activeSelf);
+
+        // while paid for, each empty plate is filled again without a tap
+        var food = W.N("table0_food").GetComponent<field_food>();
+        int refills = 0;
+        for (bool had = false; Time.time < 40f; had = food.hasFood)
+        {
+            Frame();
+            if (food.hasFood && !had) refills++;
+        }
+        Assert.True(refills >= 2, "refills " + refills);
+
+        // time away uses up the paid time: he reports the plates served and pays them, then stops
+        int before = Play.Money;
+        Play.Do("away 600");
+        Assert.Contains("皿", yesNobox.instance.mainTxt.text);
+        Assert.True(Play.Money > before);
+        Play.Wait(2);
+        Assert.Equal(0, dataManager.instance.systemSaveObj.autoSetFoodTime);
+        Assert.False(W.N("ojisanStatusWrap").activeSelf);
+        Play.Do("tap yesBtn");
+        for (float end = Time.time + 60f; food.hasFood && Time.time < end;) Frame();
+        for (float end = Time.time + 5f; Time.time < end;) Frame();
+        Assert.False(food.hasFood);
+    }
+
+    [Fact]
+    public void SwitchedOnPurchasesAreAnsweredUnpaid()
     {
         gameManager.USE_IAP = true;
         try
         {
             Play.NewGame();
             Play.Save.showFlyerBtn = true;
+            Play.Save.buyFlyerCount = 0;
             Play.Restart();
-            Run("back", "wait 1", "tap buyCoinBtn", "look", "tap coinPackBtn0", "look", "wait 1", "look");
-            UnityEngine.Purchasing.UnityPurchasing.PurchaseHandler = p => UnityEngine.Purchasing.PurchaseFailureReason.PurchasingUnavailable;
-            Run("tap coinPackBtn0", "wait 1", "look", "back", "tap flyerBtn", "look");
-            UnityEngine.Purchasing.UnityPurchasing.PurchaseHandler = p => null;
-            Run("tap flyerBuyBtn", "wait 1", "look");
-            o.WriteLine("tickets " + Play.Save.buyFlyerCount + " use " + gameManager.USE_IAP);
-            Ex();
+            Play.Do("back");
+            Play.Do("tap buyCoinBtn");
+            Play.Do("tap coinPackBtn0");
+            Play.Wait(1);
+            Assert.Equal(0, Play.Money);
+            Assert.True(W.N("coinPackBtn0").GetComponent<Button>().interactable);
+
+            // a store that cannot take the payment: the failure alert shows
+            UnityPurchasing.PurchaseHandler = p => PurchaseFailureReason.PurchasingUnavailable;
+            Play.Do("tap coinPackBtn0");
+            Play.Wait(1);
+            Assert.Equal(0, Play.Money);
+            Assert.Contains(Object.FindObjectsOfType<AndroidNativeMessageAdapter>(), a => a.GetComponent<Text>().text.Length > 0);
+
+            // a store that takes it: the receipt check still refuses the unproven receipt, so no flyer tickets
+            UnityPurchasing.PurchaseHandler = p => null;
+            Play.Do("back");
+            Play.Do("tap flyerBtn");
+            Play.Do("tap flyerBuyBtn");
+            Play.Wait(1);
+            Assert.Equal(0, Play.Save.buyFlyerCount);
+            Assert.Equal(0, Play.Money);
         }
         finally
         {
             gameManager.USE_IAP = false;
-            UnityEngine.Purchasing.UnityPurchasing.PurchaseHandler = UnityEngine.Purchasing.UnityPurchasing.DeclinePayment;
+            UnityPurchasing.PurchaseHandler = UnityPurchasing.DeclinePayment;
         }
     }
 
     [Fact]
-    public void ExploreShare()
-    {
-        Play.NewGame();
-        Run("back", "tap tutorialNextBtn", "tap tutorialNextBtn", "tap tutorialNextBtn", "tap tutorialNextBtn");
-        var lpu = W.N("levelUpPopUp").GetComponent<levelUpPopUp>();
-        lpu.setContents(new status_level.Param { level = 3, release = new[] { levelDataGoal.story, levelDataGoal.empty, levelDataGoal.empty }, release_count = new[] { 4, 0, 0 } });
-        Run("wait 1", "look", "back", "look", "back", "look", "back", "look", "tap yesBtn", "wait 1");
-        o.WriteLine("quit " + EngineLoop.QuitRequested);
-        Ex();
-    }
-
-    [Fact]
-    public void ExploreBack()
-    {
-        Play.NewGame();
-        Run("back", "look", "tap tutorialNextBtn", "tap tutorialNextBtn", "tap tutorialNextBtn", "tap tutorialNextBtn", "tap storeBtn", "tap itemIcon0", "look", "back", "look", "back", "look", "back", "look", "back", "look", "back", "look", "tap yesBtn", "wait 1");
-        o.WriteLine("quit " + EngineLoop.QuitRequested);
-        Ex();
-    }
-
-    [Fact]
-    public void ExploreAwayCamera()
-    {
-        Play.NewGame();
-        Run("back", "tap tutorialNextBtn", "tap tutorialNextBtn", "tap tutorialNextBtn", "tap tutorialNextBtn", "tap table0_food", "wait 3", "look");
-        o.WriteLine($"food {Play.Save.beforeHasFoodCount} field {string.Join(",", Play.Save.hasCharaField)}");
-        Run("away 3600", "look", "wait 5", "look");
-        Run("drag 500 500 300 300", "look", "drag 500 500 -3000 -3000", "look", "pinch 2", "look", "pinch 0.2", "look", "wait 3", "look");
-        Ex();
-    }
-
-    [Fact]
-    public void ExploreOjisan()
-    {
-        Play.NewGame();
-        Play.Save.isOjisanUnlock = true; Play.Save.money = 1000;
-        Play.Restart();
-        Run("back", "tap tutorialNextBtn", "tap tutorialNextBtn", "tap tutorialNextBtn", "tap tutorialNextBtn", "tap field_ojisan", "look", "tap ojisanBtn0", "look", "wait 30", "look", "away 600", "look", "wait 5", "look");
-        Ex();
-    }
-
-    [Fact]
-    public void ExploreTestFlight()
+    public void TheTestFlightOpeningLeadsToTheLoadingScene()
     {
         TestEnv.FreshSave();
         Player.Start("testFlight");
-        Run("look", "tap opening", "look", "tap caution", "wait 6", "look");
-        Ex();
+        Assert.True(W.N("opening").activeSelf);
+        Assert.False(W.N("caution").activeSelf);
+        Play.Do("tap opening");
+        Play.Do("tap caution");
+        Play.Wait(0.5f);
+        Assert.Equal("loading", SceneManager.GetActiveScene().name);
+        Play.Wait(6);
+        Assert.Equal("fieldSean", SceneManager.GetActiveScene().name);
+        Assert.True(Play.Save.endReview && Play.Save.endSocialShare);
+        Assert.True(W.N("reviewBtn").activeInHierarchy);
+    }
+
+    [Fact]
+    public void BuildLoggerWritesItsLinesToTheDaysCsv()
+    {
+        var dir = Path.Combine(Application.dataPath, "__VALSARA_LOG");
+        if (Directory.Exists(dir)) Directory.Delete(dir, true);
+        using (BuildLogger.New())
+        {
+            BuildLogger.AddLog("start");
+            BuildLogger.AddChainLog("money", 10, "coins");
+            BuildLogger.AddChainLog("plain");
+        }
+        var file = Directory.GetFiles(dir).Single();
+        Assert.Equal("log__" + System.DateTime.Now.ToString("yy-MM-dd") + ".csv", Path.GetFileName(file));
+        Assert.Equal(new[] { "start", "money 10 coins", "plain", "" }, File.ReadAllLines(file));
     }
 }

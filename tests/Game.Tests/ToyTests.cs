@@ -34,13 +34,10 @@ public class ToyTests
         {
             if (!food.hasFood) Play.Do("tap table0_food");
             Play.Wait(0.5f);
-            string sl(int k){ var ip = W.N("itemPosition"+k).GetComponent<field_itemPosition>(); var w=((fieldPos)W.Get(ip,"waitingScript")).chara; return $"[{ip.chara?.GetComponent<chara>().CharaID}{(ip.chara==null?"":"/"+ip.chara.GetComponent<chara>().checkMyID)}|{w?.GetComponent<chara>().CharaID}]"; }
-            System.IO.File.AppendAllText("/tmp/j8/dbg.txt", $"t={Time.time:0.0} chara={fieldSean.instance.nowCharaCount} food={food.getEatCount()} slots={sl(0)}{sl(1)} nI={W.Get(W.N("field_itemManager").GetComponent<field_itemManager>(),"nextInterior")} ghosts={field_interior_ghost.cacheObj.Count} stop={gameManager.instance.isStopTime} w0={WP(0)} w1={WP(1)} call={fieldSean.instance.isCallCharaWaitionPos}\n");
         }
         return done();
     }
 
-    static string WP(int i){ var w = W.N("table0_waitingPos"+i).GetComponent<waitingPos>(); var c = w.chara; return c==null? "-" : $"{c.GetComponent<chara>().checkMyID}@{c.transform.position}/{c.activeInHierarchy}/{w.isMoveFinish}/{W.Get(w,"isCalling")}"; }
     static int Toys(int slot) => W.N("itemPosition" + slot).GetComponentsInChildren<field_item>(true).Length;
 
     [Fact]

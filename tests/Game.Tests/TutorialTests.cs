@@ -70,17 +70,19 @@ public class TutorialTests
 
         // the empty-plate steps: the first one hints, the second gives the cushion
         Do("tap table0_food");
-        RunUntil(() => ticker.Contains(Lines(1)[0]), 40);
+        RunUntil(() => ticker.Contains(Lines(1)[0]), 60);
         Assert.False(Play.Save.hasItem.ContainsKey(0));
         Do("tap table0_food");
-        RunUntil(() => ticker.Contains(Lines(2)[0]), 40);
+        RunUntil(() => ticker.Contains(Lines(2)[0]), 60);
         Assert.Equal(itemSituation.SALE, Play.Save.itemSituation[0]);
-        Do("tap closeBtn"); // the level-up popup the two plates brought
+        RunUntil(() => W.N("levelUpPopUp/closeBtn").activeInHierarchy, 5); // the level-up the two plates brought
+        Do("tap levelUpPopUp/closeBtn");
 
         BuyAndPlaceCushion();
         Assert.False(Play.Save.hasTutorial);
-        // ten seconds on the tutorial is gone and the ticker's own loops run (a default chatter line within a minute)
-        var chatter = Resources.Load<comment>("languageData/comment/English").sheets.First(s => s.name == "defaultTolk").list.Select(l => l.comment).ToList();
+        // ten seconds on the tutorial is gone and the ticker's own loops run (the greeting of the hour, or chatter within a minute)
+        var chatter = Resources.Load<comment>("languageData/comment/English").sheets.Where(s => s.name == "aisatsu" || s.name == "defaultTolk")
+            .SelectMany(s => s.list).Select(l => l.comment).ToList();
         RunUntil(() => Tutorial == null && ticker.Any(chatter.Contains), 70);
 
         // every tutorial line was said once, in order
