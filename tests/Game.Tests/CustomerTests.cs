@@ -7,10 +7,7 @@ public class CustomerTests
     // A cafe past its first story and tutorial (made input), started again on that save.
     static void OpenCafe()
     {
-        Play.NewGame();
-        Play.Save.hasTutorial = false;
-        Play.Save.finishFirstStory = true;
-        Play.Restart();
+        Play.NewGameWith(s => { s.hasTutorial = false; s.finishFirstStory = true; });
     }
 
     static int Customers => fieldSean.instance.nowCharaCount;

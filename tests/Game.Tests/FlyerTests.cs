@@ -8,11 +8,7 @@ public class FlyerTests
     // A new game past the tutorial with the flyer button shown, started again on that save (`opening` = saved app openings).
     static void Field(int opening = 1)
     {
-        Play.NewGame();
-        Play.Save.hasTutorial = false;
-        Play.Save.showFlyerBtn = true;
-        Play.Save.openCloseApp = opening;
-        Play.Restart();
+        Play.NewGameWith(s => { s.hasTutorial = false; s.showFlyerBtn = true; s.openCloseApp = opening; });
     }
 
     static systemData Sys => dataManager.instance.systemSaveObj;

@@ -8,14 +8,15 @@ public class LevelTests
     // A cafe past story 0 whose save stands at `level` (made input); the start rebuilds that level's goals from status_level.
     static void StartAtLevel(int level, bool tutorial = false, Action<saveData> more = null)
     {
-        Play.NewGame();
-        Play.Save.finishFirstStory = true;
-        Play.Save.hasTutorial = tutorial;
-        Play.Save.nowLevel = level;
-        Play.Save.levelGoalCount.Clear();
-        Play.Save.levelAryIndex.Clear();
-        more?.Invoke(Play.Save);
-        Play.Restart();
+        Play.NewGameWith(s =>
+        {
+            s.finishFirstStory = true;
+            s.hasTutorial = tutorial;
+            s.nowLevel = level;
+            s.levelGoalCount.Clear();
+            s.levelAryIndex.Clear();
+            more?.Invoke(s);
+        });
     }
 
     // made input: the count a goal has reached so far

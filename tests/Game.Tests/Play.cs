@@ -18,6 +18,14 @@ public static class Play
         Player.Start();
     }
 
+    // A new game whose save is then set up as made input (e.g. the tutorial done), started again on it.
+    public static void NewGameWith(System.Action<saveData> setUp)
+    {
+        NewGame();
+        setUp(Save);
+        Restart();
+    }
+
     public static string Do(string command) => Player.Command(command);
 
     public static saveData Save => dataManager.instance.saveObj;

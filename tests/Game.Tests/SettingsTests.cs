@@ -9,12 +9,13 @@ public class SettingsTests
     // A game past the tutorial with one item for sale and coins to buy it.
     static void PastTutorial()
     {
-        Play.NewGame();
-        Play.Save.hasTutorial = false;
-        Play.Save.money = 100;
-        Play.Save.hasItem[0] = true;
-        Play.Save.itemSituation[0] = itemSituation.SALE;
-        Play.Restart();
+        Play.NewGameWith(s =>
+        {
+            s.hasTutorial = false;
+            s.money = 100;
+            s.hasItem[0] = true;
+            s.itemSituation[0] = itemSituation.SALE;
+        });
     }
 
     static string Label(string button) => W.N(button).GetComponentInChildren<Text>().text;

@@ -1,4 +1,3 @@
-using System;
 using System.Linq;
 using Xunit;
 
@@ -16,13 +15,8 @@ public class StartTests
         Assert.True(commentManager.instance.isActiveAndEnabled && commentManager.instance.onComment);
 
         Play.Save.money = 123;
-        Play.Do("quit");
-        var sys = saveMsgPack.load<systemData>();
-        sys.closeAppTime = DateTime.FromBinary(Convert.ToInt64(sys.closeAppTime)).AddSeconds(-600).ToBinary().ToString();
-        saveMsgPack.save(sys);
         var owned = Play.Save.hasChara.Keys.ToList();
-
-        Player.Start();
+        Play.RestartAfter(600);
         Assert.Equal(123, Play.Money);
         Assert.Equal(owned, Play.Save.hasChara.Keys.ToList());
         Assert.InRange(gameManager.instance.closeToOpenSeconds, 600, 700);

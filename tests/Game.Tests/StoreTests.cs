@@ -8,10 +8,7 @@ public class StoreTests
     // A new game whose save holds `money` and the unlocked goods; after a restart the store lists them, and it is opened.
     static void OpenStore(int money, Action<saveData> unlock)
     {
-        Play.NewGame();
-        Play.Save.money = money;
-        unlock(Play.Save);
-        Play.Restart();
+        Play.NewGameWith(s => { s.money = money; unlock(s); });
         Play.Do("tap storyCloseBtn");
         Play.Do("tap storeBtn");
     }

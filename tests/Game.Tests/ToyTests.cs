@@ -9,14 +9,14 @@ public class ToyTests
     // level-up popup stops the field while a test waits. `setUp` writes more save fields before the restart.
     static void Start(Action<saveData> setUp)
     {
-        Play.NewGame();
-        var s = Play.Save;
-        s.finishFirstStory = true;
-        s.hasTutorial = false;
-        s.money = 5000;
-        foreach (var k in s.levelGoalCount.Keys.ToList()) s.levelGoalCount[k] = 999;
-        setUp(s);
-        Play.Restart();
+        Play.NewGameWith(s =>
+        {
+            s.finishFirstStory = true;
+            s.hasTutorial = false;
+            s.money = 5000;
+            foreach (var k in s.levelGoalCount.Keys.ToList()) s.levelGoalCount[k] = 999;
+            setUp(s);
+        });
     }
 
     static void PlaceToy(saveData s, int slot, int item)
