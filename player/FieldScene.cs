@@ -170,7 +170,7 @@ public static class FieldScene
         foreach (var wrap in new[] { "firstPosWrap", "secondPosWrap", "thirdPosWrap", "forthPosWrap" })
             W.Set(posManager, wrap, W.Obj(wrap, posManager.transform).transform);
 
-        // ---- the UI (H7) and the managers' fields that point into it ----
+        // ---- the UI and the managers' fields that point into it ----
         UiScene.Build();
         W.Set(gm, "eventSystem", W.N("EventSystem").GetComponent<EventSystem>());
         W.Set(gm, "buyCoinPanel", W.N("buyCoinPanel").GetComponent<buyCoinPanel>());
