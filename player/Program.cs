@@ -145,6 +145,14 @@ public static class Player
     static void Away(float seconds)
     {
         EngineLoop.Pause(true);
+        CloseTimeBack(seconds);
+        EngineLoop.Pause(false);
+        EngineLoop.Frame();
+    }
+
+    // the clock went on while the app was closed: the saved close time moves back by `seconds`
+    public static void CloseTimeBack(float seconds)
+    {
         var dm = dataManager.instance;
         if (dm != null && !string.IsNullOrEmpty(dm.systemSaveObj.closeAppTime))
         {
@@ -152,8 +160,6 @@ public static class Player
             dm.systemSaveObj.closeAppTime = closed.ToBinary().ToString();
             dm.saveSystemData();
         }
-        EngineLoop.Pause(false);
-        EngineLoop.Frame();
     }
 
     // one finger from `from` to `to` (screen pixels), over a few frames

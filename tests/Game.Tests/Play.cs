@@ -38,9 +38,7 @@ public static class Play
     public static void RestartAfter(float seconds)
     {
         Player.Command("quit");
-        var dm = dataManager.instance;
-        dm.systemSaveObj.closeAppTime = System.DateTime.FromBinary(System.Convert.ToInt64(dm.systemSaveObj.closeAppTime)).AddSeconds(-seconds).ToBinary().ToString();
-        dm.saveSystemData();
+        Player.CloseTimeBack(seconds);
         Player.Start();
     }
 
