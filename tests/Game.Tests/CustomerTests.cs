@@ -1,6 +1,7 @@
 using System.Linq;
 using UnityEngine;
 using Xunit;
+using static Play;
 
 public class CustomerTests
 {
@@ -13,11 +14,6 @@ public class CustomerTests
     static int Customers => fieldSean.instance.nowCharaCount;
 
     static int FoodPrice => dataManager.instance.foodState.param[fieldSean.instance.SetFoodManager.FoodID].money;
-
-    static void Call()
-    {
-        for (int i = 0; i <= fieldSean.instance.CharaSpownMaxClickCount; i++) Play.Do("tap addCharaBtn");
-    }
 
     [Fact]
     public void EnoughTapsOnCallBringACustomerAndANewCatIsOwned()

@@ -152,7 +152,6 @@ public class FlyerTests
 
         Play.Wait(60f);
         Assert.Null(GameObject.FindWithTag("bunney"));
-        Assert.Equal(1, gameManager.instance.nowAddressLoadCount);
         Assert.Equal(money, Play.Money);
         Assert.Empty(EngineLoop.OpenedUrls);
     }

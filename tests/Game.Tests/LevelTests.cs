@@ -2,6 +2,7 @@ using System;
 using System.Linq;
 using UnityEngine;
 using Xunit;
+using static Play;
 
 public class LevelTests
 {
@@ -36,22 +37,6 @@ public class LevelTests
         Play.Do("tap createFoodPopUp/buyBtn");
     }
 
-    // enough taps on Call for one customer, who counts as a cat visiting
-    static void Call()
-    {
-        for (int i = 0; i <= fieldSean.instance.CharaSpownMaxClickCount; i++) Play.Do("tap addCharaBtn");
-    }
-
-    static string Text(string name) => W.N(name).GetComponent<UnityEngine.UI.Text>().text;
-
-    static bool Shown(string text) => UnityEngine.Object.FindObjectsOfType<UnityEngine.UI.Text>().Any(t => t.text == text);
-
-    static void RunUntil(Func<bool> done, float seconds)
-    {
-        for (float end = Time.time + seconds; !done() && Time.time < end;) EngineLoop.Frame();
-        Assert.True(done());
-    }
-
     [Fact]
     public void OneGoalReachedShowsInTheLevelPanelGivesItsRewardAndTheFlyerButton()
     {
@@ -73,7 +58,7 @@ public class LevelTests
         // the first goal brings the flyer button and its comment
         Assert.True(W.N("flyerBtn").activeSelf);
         var line = Resources.Load<comment>("languageData/comment/English").sheets.First(s => s.name == "hanyou").list.First(l => l.id == 15).comment;
-        RunUntil(() => Shown(line), 10f);
+        RunUntil(() => Play.Ticker().Contains(line), 10f);
     }
 
     [Fact]

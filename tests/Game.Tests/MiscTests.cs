@@ -87,10 +87,7 @@ public class MiscTests
     [Fact]
     public void TheOjisanRefillsPlatesWhilePaidFor()
     {
-        Play.NewGame();
-        Play.Save.isOjisanUnlock = true;
-        Play.Save.money = 1000;
-        Play.Restart();
+        Play.NewGameWith(s => { s.isOjisanUnlock = true; s.money = 1000; });
         Play.Do("back");
         Assert.True(W.N("ojisanBody").activeSelf);
         Play.Do("tap field_ojisan");
@@ -132,10 +129,7 @@ public class MiscTests
         gameManager.USE_IAP = true;
         try
         {
-            Play.NewGame();
-            Play.Save.showFlyerBtn = true;
-            Play.Save.buyFlyerCount = 0;
-            Play.Restart();
+            Play.NewGameWith(s => { s.showFlyerBtn = true; s.buyFlyerCount = 0; });
             Play.Do("back");
             Play.Do("tap buyCoinBtn");
             Play.Do("tap coinPackBtn0");

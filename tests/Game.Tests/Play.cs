@@ -1,5 +1,7 @@
+using System;
 using System.Linq;
 using UnityEngine;
+using Xunit;
 
 // Drives the game through the player, as a person at the console would. Shared by every test file: only append.
 public static class Play
@@ -43,5 +45,26 @@ public static class Play
     }
 
     // The lines now scrolling on the comment ticker.
-    public static string[] Ticker() => Object.FindObjectsOfType<nikonikoTextPrefab>().Select(p => p.GetComponentInChildren<UnityEngine.UI.Text>().text).ToArray();
+    public static string[] Ticker() => UnityEngine.Object.FindObjectsOfType<nikonikoTextPrefab>().Select(p => p.GetComponentInChildren<UnityEngine.UI.Text>().text).ToArray();
+
+    // enough taps on Call for one customer, who counts as a cat visiting
+    public static void Call()
+    {
+        for (int i = 0; i <= fieldSean.instance.CharaSpownMaxClickCount; i++) Do("tap addCharaBtn");
+    }
+
+    // runs frames until `done` holds, at most `seconds`; `eachFrame` runs after every frame
+    public static void RunUntil(Func<bool> done, float seconds, Action eachFrame = null)
+    {
+        for (float end = Time.time + seconds; !done() && Time.time < end;)
+        {
+            EngineLoop.Frame();
+            eachFrame?.Invoke();
+        }
+        Assert.True(done());
+    }
+
+    public static bool Shown(string name) => W.N(name).activeInHierarchy;
+
+    public static string Text(string name) => W.N(name).GetComponent<UnityEngine.UI.Text>().text;
 }

@@ -4,21 +4,17 @@ using UnityEngine;
 using UnityEngine.UI;
 using VoxelBusters.NativePlugins.Sharing;
 using Xunit;
+using static Play;
 
 public class ShareTests
 {
     // A game past the tutorial whose save offers the share or review event button (as after a cancelled offer); restarted so it shows.
     static void Offered(Action<saveData> flag)
     {
-        Play.NewGame();
-        Play.Save.hasTutorial = false;
-        flag(Play.Save);
-        Play.Restart();
+        Play.NewGameWith(s => { s.hasTutorial = false; flag(s); });
         ShareLog.Records.Clear();
         EngineLoop.OpenedUrls.Clear();
     }
-
-    static bool Shown(string name) => W.N(name).activeInHierarchy;
 
     [Fact]
     public void SharingForCoinsPaysFiveHundredOnce()

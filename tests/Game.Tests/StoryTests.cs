@@ -3,13 +3,10 @@ using UnityEngine;
 using UnityEngine.UI;
 using VoxelBusters.NativePlugins.Sharing;
 using Xunit;
+using static Play;
 
 public class StoryTests
 {
-    static bool Shown(string name) => W.N(name).activeInHierarchy;
-
-    static string Text(string name) => W.N(name).GetComponent<Text>().text;
-
     static bool HasNewBadge(string icon) => W.N(icon).transform.Cast<Transform>().Any(c => c.CompareTag("new"));
 
     // of two siblings, the later one is drawn over the other
@@ -55,12 +52,7 @@ public class StoryTests
     [Fact]
     public void BuyingTheBoxUnlocksSubStory1AndThePopupOpensIt()
     {
-        Play.NewGame();
-        Play.Do("tap afterReadBtn");
-        Play.Save.money = 1000;
-        Play.Save.hasItem[3] = true;
-        Play.Save.itemSituation[3] = itemSituation.SALE;
-        Play.Restart();
+        Play.NewGameWith(s => { s.finishFirstStory = true; s.money = 1000; s.hasItem[3] = true; s.itemSituation[3] = itemSituation.SALE; });
 
         Play.Do("tap storeBtn");
         Play.Do("tap itemIcon3");

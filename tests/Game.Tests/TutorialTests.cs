@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using Xunit;
+using static Play;
 
 public class TutorialTests
 {
@@ -24,17 +25,6 @@ public class TutorialTests
         var said = Play.Do(command);
         Note();
         return said;
-    }
-
-    // runs on until `done` holds, at most `seconds`
-    void RunUntil(Func<bool> done, float seconds)
-    {
-        for (float end = Time.time + seconds; !done() && Time.time < end;)
-        {
-            EngineLoop.Frame();
-            Note();
-        }
-        Assert.True(done(), "ticker: " + string.Join(" | ", ticker));
     }
 
     static string[] Lines(int step) => Resources.Load<comment_tutorial>("languageData/commentTutorial/English").param[step].comment;
@@ -70,12 +60,12 @@ public class TutorialTests
 
         // the empty-plate steps: the first one hints, the second gives the cushion
         Do("tap table0_food");
-        RunUntil(() => ticker.Contains(Lines(1)[0]), 60);
+        RunUntil(() => ticker.Contains(Lines(1)[0]), 60, Note);
         Assert.False(Play.Save.hasItem.ContainsKey(0));
         Do("tap table0_food");
-        RunUntil(() => ticker.Contains(Lines(2)[0]), 60);
+        RunUntil(() => ticker.Contains(Lines(2)[0]), 60, Note);
         Assert.Equal(itemSituation.SALE, Play.Save.itemSituation[0]);
-        RunUntil(() => W.N("levelUpPopUp/closeBtn").activeInHierarchy, 5); // the level-up the two plates brought
+        RunUntil(() => W.N("levelUpPopUp/closeBtn").activeInHierarchy, 5, Note); // the level-up the two plates brought
         Do("tap levelUpPopUp/closeBtn");
 
         BuyAndPlaceCushion();
@@ -83,7 +73,7 @@ public class TutorialTests
         // ten seconds on the tutorial is gone and the ticker's own loops run (the greeting of the hour, or chatter within a minute)
         var chatter = Resources.Load<comment>("languageData/comment/English").sheets.Where(s => s.name == "aisatsu" || s.name == "defaultTolk")
             .SelectMany(s => s.list).Select(l => l.comment).ToList();
-        RunUntil(() => Tutorial == null && ticker.Any(chatter.Contains), 70);
+        RunUntil(() => Tutorial == null && ticker.Any(chatter.Contains), 70, Note);
 
         // every tutorial line was said once, in order
         var steps = Enumerable.Range(0, 6).SelectMany(Lines).ToList();
