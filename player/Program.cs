@@ -162,10 +162,27 @@ public static class Player
         }
     }
 
+    // what covers the field while shown (a panel's dark background, a popup, a story): a touch that starts there lands on the UI
+    static readonly string[] covers = { "Canvas/animateMenuPanels/blackBg", "Canvas/popUp", "Canvas/sherePopUp", "Canvas/showSubStoryPopUp", "Canvas/levelUpPopUpBg",
+        "Canvas/storyBord", "Canvas/storyBlackView", "Canvas/yesNobox/yesNoWrap", "Canvas/ojisanPopUp/ojisanPopUpWrap" };
+
+    static GameObject Cover() => covers.Select(p => W.Named.TryGetValue(p, out var go) ? go : null).FirstOrDefault(go => go != null && go.activeInHierarchy);
+
+    // the pointer going down or up on the covering UI, as the EventSystem sends it
+    static void Press(GameObject cover, bool down)
+    {
+        if (cover == null) return;
+        var data = new PointerEventData(EventSystem.current) { position = cover.transform.position };
+        if (down) ExecuteEvents.ExecuteHierarchy(cover, data, ExecuteEvents.pointerDownHandler);
+        else ExecuteEvents.ExecuteHierarchy(cover, data, ExecuteEvents.pointerUpHandler);
+    }
+
     // one finger from `from` to `to` (screen pixels), over a few frames
     static void Drag(Vector2 from, Vector2 to)
     {
         const int steps = 6;
+        var cover = Cover();
+        Press(cover, true);
         Input.SetTouches(new Touch { fingerId = 0, position = from, phase = TouchPhase.Began });
         EngineLoop.Frame();
         for (int i = 1; i <= steps; i++)
@@ -175,6 +192,7 @@ public static class Player
         }
         Input.SetTouches(new Touch { fingerId = 0, position = to, phase = TouchPhase.Ended });
         EngineLoop.Frame();
+        Press(cover, false);
         Input.SetTouches();
         EngineLoop.Frame();
     }
@@ -190,6 +208,8 @@ public static class Player
             new Touch { fingerId = 0, position = centre - new Vector2(d, 0f), phase = phase },
             new Touch { fingerId = 1, position = centre + new Vector2(d, 0f), phase = phase },
         };
+        var cover = Cover();
+        Press(cover, true);
         Input.SetTouches(At(d0, TouchPhase.Began));
         EngineLoop.Frame();
         for (int i = 1; i <= steps; i++)
@@ -199,6 +219,7 @@ public static class Player
         }
         Input.SetTouches(At(d1, TouchPhase.Ended));
         EngineLoop.Frame();
+        Press(cover, false);
         Input.SetTouches();
         EngineLoop.Frame();
     }

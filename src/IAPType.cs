@@ -2,7 +2,7 @@
 public enum IAPType
 {
     init,
-    initSuccess,
+    initSuccess = init, // the store listener's name for init (initialised)
     initFail,
     initUI,
     updateUI,

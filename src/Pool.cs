@@ -14,13 +14,14 @@ public class Pool : MonoBehaviour
         this.parent = parent;
     }
 
-    // An active copy under the parent: a pooled one that was deactivated, or a new one.
+    // An active copy under the parent: a pooled one that has left (deactivated, and no chara hidden while it plays, which stays focused), or a new one.
     public GameObject GetInstance()
     {
         objects.RemoveAll(x => x == null);
         foreach (GameObject obj in objects)
         {
-            if (!obj.activeSelf)
+            chara c = obj.GetComponent<chara>();
+            if (!obj.activeSelf && (c == null || !c.isFocus))
             {
                 obj.SetActive(true);
                 return obj;

@@ -180,6 +180,7 @@ public class clickAddChara : healthBar
 		dataManager.instance.systemSaveObj.buyAddCharaTime = 0;
 		isStartAutoSpown = false;
 		flyerBtn.interactable = true;
+		commentManager.instance.showEvent(commentEvent.flyerEnd, contentsType.flyer, 0);
 	}
 
 	private IEnumerator maxFieldChara()

@@ -37,6 +37,7 @@ public class tutorialControler : MonoBehaviour
         langTutoriralLoader.OnChangeLanguage(() => { tutorial_state = langTutoriralLoader.load(); });
 
         gameManager.instance.tutorialEvent.AddListener(tutorialEvent);
+        noGohan = dataManager.instance.saveObj.noGohan;
 
         if (!dataManager.instance.saveObj.finishFirstStory)
         {
@@ -104,10 +105,12 @@ public class tutorialControler : MonoBehaviour
                 noGohan++;
                 if (noGohan == 1)
                 {
+                    dataManager.instance.saveObj.noGohan++;
                     setTxts(comment.param[1]);
                 }
                 else if (noGohan == 2)
                 {
+                    dataManager.instance.saveObj.noGohan++;
                     dataManager.instance.addItemData(contentsType.item, cushionId);
                     setTxts(comment.param[2]);
                 }

@@ -160,9 +160,12 @@ namespace UnityEngine
             }
         }
 
+        // Going to the background, the objects made later hear it first: what they write into the save is there when the first made (the save keeper) writes the file.
         public static void Pause(bool paused)
         {
-            foreach (var mb in behaviours.ToArray())
+            var list = behaviours.ToArray();
+            if (paused) Array.Reverse(list);
+            foreach (var mb in list)
                 if (!mb.destroyed && mb.awoken && mb.gameObject.activeInHierarchy) Call(mb, "OnApplicationPause", paused, true);
         }
 

@@ -39,7 +39,8 @@ public class FlyerTests
         Assert.False(Interactable("addCharaBtn"));
         Assert.StartsWith("flyer_free_btn", W.N("addCharaBtn").GetComponent<Image>().sprite.name);
 
-        Play.Wait(15f);
+        Assert.DoesNotContain("The flyer time is over.", Play.Ticker());
+        Play.RunUntil(() => Play.Ticker().Contains("The flyer time is over."), 15f);
         Assert.True(Customers >= before + 2, $"customers {before} -> {Customers}");
         Assert.True(Sys.freeAddCharaTime <= 0);
         Assert.True(Interactable("addCharaBtn"));

@@ -41,14 +41,26 @@ public class MiscTests
     [Fact]
     public void AnHourAwayPaysTheMealsOnThePlates()
     {
-        Play.NewGame();
+        // the level goals held at their mark (made input), so no level-up pays too
+        Play.NewGameWith(s => { foreach (var k in s.levelGoalCount.Keys.ToList()) s.levelGoalCount[k] = 999; });
         Play.Do("back");
-        Play.Do("tap table0_food");
-        var food = W.N("table0_food").GetComponent<field_food>();
-        for (float end = Time.time + 5f; !food.hasFood && Time.time < end;) EngineLoop.Frame();
-        int meals = food.getEatCount(), before = Play.Money;
+        field_food food = null;
+        int Serve()
+        {
+            Play.Do("tap table0_food");
+            food = W.N("table0_food").GetComponent<field_food>();
+            for (float end = Time.time + 5f; !food.hasFood && Time.time < end;) EngineLoop.Frame();
+            return food.getEatCount();
+        }
+        // a plate served when the game quits, started again an hour later
+        int meals = Serve(), before = Play.Money;
         Assert.Equal(2, meals);
+        Play.RestartAfter(3600);
+        Play.Wait(0.5f);
+        Assert.Equal(before + meals * food.Money, Play.Money);
 
+        Serve();
+        before = Play.Money;
         Play.Do("away 3600");
         Play.Wait(0.5f);
         Assert.InRange(gameManager.instance.closeToOpenSeconds, 3600, 3610);
@@ -63,6 +75,13 @@ public class MiscTests
         Play.Do("back");
         var cam = Camera.main;
         var start = cam.transform.position;
+        // a touch on an open panel leaves the field alone
+        Play.Do("tap storeBtn");
+        Play.Do("drag 500 500 300 300");
+        Play.Do("pinch 4");
+        Assert.Equal(start, cam.transform.position);
+        Assert.Equal(9f, cam.orthographicSize, 1);
+        Play.Do("tap storeBackBtn");
         Play.Do("drag 500 500 300 300");
         Assert.True(cam.transform.position.x > start.x && cam.transform.position.y > start.y);
 
@@ -132,6 +151,8 @@ public class MiscTests
             Play.NewGameWith(s => { s.showFlyerBtn = true; s.buyFlyerCount = 0; });
             Play.Do("back");
             Play.Do("tap buyCoinBtn");
+            // the store's init reached the coin shop: each pack's coins are known
+            Assert.All((int[])W.Get(W.N("buyCoinPanel").GetComponent<buyCoinPanel>(), "MyCoin"), coins => Assert.True(coins > 0));
             Play.Do("tap coinPackBtn0");
             Play.Wait(1);
             Assert.Equal(0, Play.Money);

@@ -112,4 +112,25 @@ public class ToyTests
         int price = dataManager.instance.interiorState.param[0].money;
         Assert.Equal(price, (int)W.Get(balloon.GetComponent<field_itemPosCoinBox>(), "totalPrice"));
     }
+
+    // a customer hidden while it plays stays one customer: the pool never hands it out again as a new one
+    [Fact]
+    public void WithAToyPlacedALongSessionKeepsCallingAndServing()
+    {
+        Start(s => PlaceToy(s, 0, 0));
+        var slot = W.N("itemPosition0").GetComponent<field_itemPosition>();
+        int played = 0;
+        Func<bool> session = () =>
+        {
+            if (slot.chara != null && !slot.chara.activeSelf) played++;
+            if (!fieldSean.instance.isCharaMax()) Play.Call();
+            return false;
+        };
+        Serve(session, 900);
+        int money = Play.Money;
+        Serve(session, 120);
+        Assert.True(played > 0 && Play.Money > money);
+        // every counted customer is still on the field (those who ate may still walk to the toy)
+        Assert.True(fieldSean.instance.GetComponentsInChildren<chara>().Count(c => !c.startDestroy) >= fieldSean.instance.nowCharaCount);
+    }
 }

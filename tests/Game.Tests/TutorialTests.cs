@@ -84,14 +84,36 @@ public class TutorialTests
     public void ARestartAfterTheCushionIsGivenResumesTheTutorial()
     {
         Play.NewGame();
-        Play.Do("tap afterReadBtn");
-        // the two empty plates have given the cushion
-        Play.Save.hasItem[0] = true;
-        Play.Save.itemSituation[0] = itemSituation.SALE;
-        Play.Save.money = 100;
+        Do("tap afterReadBtn");
+        for (int i = 0; i < 4; i++) Do("tap tutorialNextBtn");
+        // two empty plates give the cushion
+        Do("tap table0_food");
+        RunUntil(() => ticker.Contains(Lines(1)[0]), 60, Note);
+        Do("tap table0_food");
+        RunUntil(() => ticker.Contains(Lines(2)[0]), 60, Note);
+        RunUntil(() => W.N("levelUpPopUp/closeBtn").activeInHierarchy, 5, Note);
+        Do("tap levelUpPopUp/closeBtn");
         Play.Restart();
         Assert.True(Play.Save.hasTutorial);
         Assert.NotNull(Tutorial);
+
+        // the empty-plate steps are not said again
+        ticker.Clear();
+        var food = W.N("table0_food").GetComponent<field_food>();
+        for (int i = 0; i < 2; i++)
+        {
+            Call(); // customers for the seats the plate emptied
+            Call();
+            RunUntil(() => food.hasFood || Do("tap table0_food") == null, 30, Note); // served once the table is free
+            RunUntil(() => !food.hasFood, 60, Note);
+        }
+        for (float end = Time.time + 40f; Time.time < end;)
+        {
+            EngineLoop.Frame();
+            Note();
+        }
+        Assert.DoesNotContain(Lines(1)[0], ticker);
+        Assert.DoesNotContain(Lines(2)[0], ticker);
 
         BuyAndPlaceCushion();
         Assert.False(Play.Save.hasTutorial);
