@@ -68,7 +68,7 @@ public static class Player
                         if (!go.activeInHierarchy) { sb.AppendLine(rest + " is hidden"); break; }
                         EventSystem.Tap(go);
                         EngineLoop.Frame();
-                        sb.AppendLine("tapped " + Path(go.transform));
+                        sb.AppendLine("tapped " + W.PathOf(go.transform));
                         break;
                     }
                 case "back":
@@ -132,13 +132,6 @@ public static class Player
         foreach (var t in UnityEngine.Object.FindObjectsOfType<Transform>())
             if (t.name == name || t.name == name + "(Clone)") return t.gameObject;
         return go;
-    }
-
-    static string Path(Transform t)
-    {
-        string p = t.name;
-        for (var q = t.parent; q != null; q = q.parent) p = q.name + "/" + p;
-        return p;
     }
 
     // time away: the pause writes closeAppTime; moving it back N seconds makes the resume count N seconds away

@@ -29,7 +29,7 @@ public static class W
     static readonly FieldInfo assetFlag = typeof(GameObject).GetField("isAsset", BindingFlags.Instance | BindingFlags.NonPublic);
     static bool IsAsset(GameObject go) => assetFlag != null && (bool)assetFlag.GetValue(go);
 
-    static string PathOf(Transform t)
+    public static string PathOf(Transform t)
     {
         string p = t.name;
         for (var q = t.parent; q != null; q = q.parent) p = q.name + "/" + p;

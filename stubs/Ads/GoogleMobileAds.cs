@@ -1,26 +1,13 @@
 // Stands in for the Google Mobile Ads Unity plugin and its Unity Ads mediation adapter.
-using UnityEngine;
-
 namespace GoogleMobileAds.Api
 {
-    public static class MobileAds
-    {
-        public static bool Initialized { get; private set; }
-
-        public static void Initialize(string appId)
-        {
-            Initialized = true;
-            Debug.Log("MobileAds.Initialize " + appId);
-        }
-    }
+    // The game names this namespace only in using lines and calls nothing of it.
+    public static class MobileAds { }
 }
 
 namespace GoogleMobileAds.Common.Mediation.UnityAds
 {
-    public interface IUnityAdsClient
-    {
-        void SetGDPRConsentMetaData(bool consent);
-    }
+    public interface IUnityAdsClient { }
 }
 
 namespace GoogleMobileAds.Android.Mediation.UnityAds
@@ -30,13 +17,5 @@ namespace GoogleMobileAds.Android.Mediation.UnityAds
     public class UnityAdsClient : IUnityAdsClient
     {
         public static UnityAdsClient Instance { get; } = new UnityAdsClient();
-
-        public bool GDPRConsent { get; private set; }
-
-        public void SetGDPRConsentMetaData(bool consent)
-        {
-            GDPRConsent = consent;
-            Debug.Log("UnityAdsClient.SetGDPRConsentMetaData " + consent);
-        }
     }
 }

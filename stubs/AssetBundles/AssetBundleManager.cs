@@ -143,11 +143,6 @@ namespace AssetBundles
         {
         }
 
-        public bool IsDone()
-        {
-            return done;
-        }
-
         protected abstract void Finish();
     }
 

@@ -1,7 +1,6 @@
 // Stands in for VoxelBusters Cross-Platform Native Plugins sharing (NPBinding.Sharing and its composers).
 using System;
 using System.Collections.Generic;
-using System.Text.RegularExpressions;
 using UnityEngine;
 using VoxelBusters.NativePlugins.Internal;
 using VoxelBusters.NativePlugins.Sharing;
@@ -100,30 +99,22 @@ namespace VoxelBusters.NativePlugins.Sharing
     // One share view that was shown.
     public class ShareRecord
     {
-        static readonly Regex UrlPattern = new Regex(@"https?://\S+");
-
         public ShareRecord(string service, string text, string imagePath, bool screenShot)
         {
             Service = service;
             Text = text;
             ImagePath = imagePath;
             ScreenShot = screenShot;
-            if (text != null)
-            {
-                Match m = UrlPattern.Match(text);
-                Url = m.Success ? m.Value : null;
-            }
         }
 
         public string Service { get; private set; }
         public string Text { get; private set; }
-        public string Url { get; private set; }
         public string ImagePath { get; private set; }
         public bool ScreenShot { get; private set; }
 
         public override string ToString()
         {
-            return Service + " text=\"" + Text + "\" url=" + Url + " image=" + ImagePath + " screenshot=" + ScreenShot;
+            return Service + " text=\"" + Text + "\" image=" + ImagePath + " screenshot=" + ScreenShot;
         }
     }
 
@@ -136,12 +127,6 @@ namespace VoxelBusters.NativePlugins.Sharing
 
 namespace VoxelBusters.Utility
 {
-    // The plugin's logger, which adds a tag before the message.
-    public static class Debug
-    {
-        public static void Log(string tag, object message)
-        {
-            UnityEngine.Debug.Log("[" + tag + "] " + message);
-        }
-    }
+    // The plugin's logger: the game names it only in using lines (an alias in development builds).
+    public static class Debug { }
 }

@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.EventSystems.UIBehaviour and EventSystem (with the contract's static Tap and Drag).
+// Stand-in for UnityEngine.EventSystems.UIBehaviour and EventSystem (with the contract's static Tap).
 namespace UnityEngine.EventSystems
 {
     public abstract class UIBehaviour : MonoBehaviour
@@ -6,24 +6,14 @@ namespace UnityEngine.EventSystems
         protected virtual void OnEnable() { }
         protected virtual void OnDisable() { }
         public virtual bool IsActive() { return isActiveAndEnabled; }
-        public bool IsDestroyed() { return this == null; }
     }
 
     public class EventSystem : UIBehaviour
     {
         public static EventSystem current { get; set; }
 
-        // True while Tap/Drag sends its events to an object under a RectTransform (a UI object).
-        private static bool pointerOverUI;
-
         [SerializeField] private int m_DragThreshold = 10;
         public int pixelDragThreshold { get { return m_DragThreshold; } set { m_DragThreshold = value; } }
-
-        public GameObject currentSelectedGameObject { get; private set; }
-        public void SetSelectedGameObject(GameObject selected) { currentSelectedGameObject = selected; }
-
-        public bool IsPointerOverGameObject() { return pointerOverUI; }
-        public bool IsPointerOverGameObject(int pointerId) { return pointerOverUI; }
 
         protected override void OnEnable()
         {
@@ -73,44 +63,15 @@ namespace UnityEngine.EventSystems
         {
             if (go == null || !go.activeInHierarchy || (!IsUI(go) && CollidersOff(go))) return;
             var data = NewPointer(go, go.transform.position);
-            pointerOverUI = IsUI(go);
-            try
-            {
-                data.eligibleForClick = true;
-                data.clickCount = 1;
-                data.clickTime = Time.realtimeSinceStartup;
-                data.pointerPress = ExecuteEvents.ExecuteHierarchy(go, data, ExecuteEvents.pointerDownHandler)
-                    ?? ExecuteEvents.GetEventHandler<IPointerClickHandler>(go);
-                ExecuteEvents.ExecuteHierarchy(go, data, ExecuteEvents.pointerUpHandler);
-                ExecuteEvents.ExecuteHierarchy(go, data, ExecuteEvents.pointerClickHandler);
-                data.eligibleForClick = false;
-                data.pointerPress = null;
-            }
-            finally { pointerOverUI = false; }
-        }
-
-        // A drag over go from one position to another, in Unity's order: down, begin-drag, drag, up, end-drag (no click).
-        public static void Drag(GameObject go, Vector2 from, Vector2 to)
-        {
-            if (go == null || !go.activeInHierarchy) return;
-            var data = NewPointer(go, from);
-            pointerOverUI = IsUI(go);
-            try
-            {
-                data.pointerPress = ExecuteEvents.ExecuteHierarchy(go, data, ExecuteEvents.pointerDownHandler);
-                data.pointerDrag = ExecuteEvents.GetEventHandler<IDragHandler>(go);
-                data.dragging = true;
-                if (data.pointerDrag != null) ExecuteEvents.Execute(data.pointerDrag, data, ExecuteEvents.beginDragHandler);
-                data.delta = to - from;
-                data.position = to;
-                if (data.pointerDrag != null) ExecuteEvents.Execute(data.pointerDrag, data, ExecuteEvents.dragHandler);
-                ExecuteEvents.ExecuteHierarchy(go, data, ExecuteEvents.pointerUpHandler);
-                if (data.pointerDrag != null) ExecuteEvents.Execute(data.pointerDrag, data, ExecuteEvents.endDragHandler);
-                data.dragging = false;
-                data.pointerDrag = null;
-                data.pointerPress = null;
-            }
-            finally { pointerOverUI = false; }
+            data.eligibleForClick = true;
+            data.clickCount = 1;
+            data.clickTime = Time.realtimeSinceStartup;
+            data.pointerPress = ExecuteEvents.ExecuteHierarchy(go, data, ExecuteEvents.pointerDownHandler)
+                ?? ExecuteEvents.GetEventHandler<IPointerClickHandler>(go);
+            ExecuteEvents.ExecuteHierarchy(go, data, ExecuteEvents.pointerUpHandler);
+            ExecuteEvents.ExecuteHierarchy(go, data, ExecuteEvents.pointerClickHandler);
+            data.eligibleForClick = false;
+            data.pointerPress = null;
         }
     }
 }

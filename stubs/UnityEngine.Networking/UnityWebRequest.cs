@@ -25,7 +25,6 @@ namespace UnityEngine.Networking
     {
         private byte[] received;
 
-        public byte[] data { get { return received; } }
         public string text { get { return received == null ? null : Encoding.UTF8.GetString(received); } }
         public bool isDone { get; private set; }
 
@@ -40,24 +39,13 @@ namespace UnityEngine.Networking
         public enum Result { InProgress, Success, ConnectionError, ProtocolError, DataProcessingError }
 
         public const string kHttpVerbGET = "GET";
-        public const string kHttpVerbPOST = "POST";
 
         private static readonly HttpClient client = new HttpClient { Timeout = Timeout.InfiniteTimeSpan };
 
         private readonly List<KeyValuePair<string, string>> headers = new List<KeyValuePair<string, string>>();
         private UnityWebRequestAsyncOperation operation;
-        private volatile bool done;
 
-        public UnityWebRequest() : this(null, kHttpVerbGET) { }
-        public UnityWebRequest(string url) : this(url, kHttpVerbGET) { }
         public UnityWebRequest(string url, string method) { this.url = url; this.method = method; }
-        public UnityWebRequest(string url, string method, DownloadHandler downloadHandler, UploadHandler uploadHandler) : this(url, method)
-        {
-            this.downloadHandler = downloadHandler;
-            this.uploadHandler = uploadHandler;
-        }
-
-        public static UnityWebRequest Get(string uri) { return new UnityWebRequest(uri, kHttpVerbGET, new DownloadHandlerBuffer(), null); }
 
         public string url { get; set; }
         public string method { get; set; }
@@ -65,12 +53,9 @@ namespace UnityEngine.Networking
         public UploadHandler uploadHandler { get; set; }
         public DownloadHandler downloadHandler { get; set; }
 
-        public bool isDone { get { return done; } }
         public Result result { get; private set; } = Result.InProgress;
         public long responseCode { get; private set; }
         public string error { get; private set; }
-        public bool isNetworkError { get { return result == Result.ConnectionError; } }
-        public bool isHttpError { get { return result == Result.ProtocolError; } }
 
         public void SetRequestHeader(string name, string value)
         {
@@ -117,7 +102,6 @@ namespace UnityEngine.Networking
                 result = Result.ConnectionError;
                 error = ConnectionError(e);
             }
-            done = true;
             operation.progressValue = 1f;
             Volatile.Write(ref operation.done, true);
         }

@@ -6,7 +6,5 @@ namespace UnityEngine
     public sealed class Canvas : Behaviour
     {
         public float scaleFactor { get; set; } = 1f;
-        public int sortingOrder { get; set; }
-        public bool overrideSorting { get; set; }
     }
 }

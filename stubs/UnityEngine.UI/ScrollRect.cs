@@ -1,34 +1,22 @@
 // Stand-in for UnityEngine.UI.ScrollRect: dragging moves the content inside the view, kept within its bounds (no inertia).
-using System;
-using UnityEngine.Events;
 using UnityEngine.EventSystems;
 
 namespace UnityEngine.UI
 {
     public class ScrollRect : UIBehaviour, IBeginDragHandler, IDragHandler, IEndDragHandler
     {
-        [Serializable] public class ScrollRectEvent : UnityEvent<Vector2> { }
-
         [SerializeField] private RectTransform m_Content;
-        [SerializeField] private RectTransform m_Viewport;
         [SerializeField] private bool m_Horizontal = true;
         [SerializeField] private bool m_Vertical = true;
-        [SerializeField] private ScrollRectEvent m_OnValueChanged = new ScrollRectEvent();
 
         private Vector2 pointerStart;
         private Vector3 contentStart;
         private bool dragging;
 
         public RectTransform content { get { return m_Content; } set { m_Content = value; } }
-        public RectTransform viewport { get { return m_Viewport; } set { m_Viewport = value; } }
         public bool horizontal { get { return m_Horizontal; } set { m_Horizontal = value; } }
-        public bool vertical { get { return m_Vertical; } set { m_Vertical = value; } }
-        public ScrollRectEvent onValueChanged { get { return m_OnValueChanged; } set { m_OnValueChanged = value; } }
-        public Vector2 velocity { get; set; }
 
-        public void StopMovement() { velocity = Vector2.zero; }
-
-        private RectTransform viewRect { get { return m_Viewport != null ? m_Viewport : transform as RectTransform; } }
+        private RectTransform viewRect { get { return transform as RectTransform; } }
 
         // Along axis 0 (x) or 1 (y): the content's size, the view's size, and the content's and view's min edges in the view's space.
         private void Bounds(int axis, out float contentSize, out float viewSize, out float contentMin, out float viewMin)
@@ -58,23 +46,15 @@ namespace UnityEngine.UI
             var p = m_Content.localPosition;
             if (axis == 0) p.x += shift; else p.y += shift;
             SetContentPosition(p);
-            velocity = Vector2.zero;
         }
 
         private void SetContentPosition(Vector3 p)
         {
             if (p == m_Content.localPosition) return;
             m_Content.localPosition = p;
-            m_OnValueChanged.Invoke(normalizedPosition);
         }
 
         public float horizontalNormalizedPosition { get { return GetNormalized(0); } set { SetNormalized(value, 0); } }
-        public float verticalNormalizedPosition { get { return GetNormalized(1); } set { SetNormalized(value, 1); } }
-        public Vector2 normalizedPosition
-        {
-            get { return new Vector2(horizontalNormalizedPosition, verticalNormalizedPosition); }
-            set { SetNormalized(value.x, 0); SetNormalized(value.y, 1); }
-        }
 
         public virtual void OnBeginDrag(PointerEventData eventData)
         {

@@ -1,4 +1,4 @@
-// Stands in for UnityEngine.Animator: keeps parameters, and raises registered animation events (SendMessage) a set time after a trigger or Play.
+// Stands in for UnityEngine.Animator: keeps parameters, and raises registered animation events (SendMessage) a set time after a trigger.
 using System;
 using System.Collections.Generic;
 
@@ -14,7 +14,6 @@ namespace UnityEngine
 
         [NonSerialized] readonly Dictionary<int, object> parameters = new Dictionary<int, object>();
         readonly List<AnimEvent> events = new List<AnimEvent>();
-        public float speed = 1f;
 
         public static int StringToHash(string name)
         {
@@ -49,23 +48,9 @@ namespace UnityEngine
             }
         }
 
-        public void SetTrigger(string name) => SetTrigger(StringToHash(name));
         public void SetTrigger(int id) { parameters[id] = true; Fire(id); }
-        public void ResetTrigger(string name) => ResetTrigger(StringToHash(name));
-        public void ResetTrigger(int id) => parameters[id] = false;
-        public void SetBool(string name, bool value) => SetBool(StringToHash(name), value);
         public void SetBool(int id, bool value) => parameters[id] = value;
         public bool GetBool(string name) => GetBool(StringToHash(name));
         public bool GetBool(int id) => parameters.TryGetValue(id, out var v) && v is bool b && b;
-        public void SetInteger(string name, int value) => parameters[StringToHash(name)] = value;
-        public void SetInteger(int id, int value) => parameters[id] = value;
-        public int GetInteger(string name) => GetInteger(StringToHash(name));
-        public int GetInteger(int id) => parameters.TryGetValue(id, out var v) && v is int n ? n : 0;
-        public void SetFloat(string name, float value) => parameters[StringToHash(name)] = value;
-        public void SetFloat(int id, float value) => parameters[id] = value;
-        public float GetFloat(string name) => GetFloat(StringToHash(name));
-        public float GetFloat(int id) => parameters.TryGetValue(id, out var v) && v is float f ? f : 0f;
-        public void Play(string stateName) => Fire(StringToHash(stateName));
-        public void Play(int stateNameHash) => Fire(stateNameHash);
     }
 }

@@ -37,8 +37,6 @@ namespace UnityEngine
         public static NetworkReachability internetReachability =>
             string.Equals(Env("UNITY_INTERNET"), "none", StringComparison.OrdinalIgnoreCase) ? NetworkReachability.NotReachable : NetworkReachability.ReachableViaLocalAreaNetwork;
         public static int targetFrameRate { get; set; } = -1;
-        public static bool isEditor => false;
-        public static bool isPlaying => true;
 
         public static void OpenURL(string url)
         {

@@ -59,8 +59,6 @@ namespace UnityEngine
             EngineLoop.Refresh(this);
         }
 
-        public bool CompareTag(string t) => tag == t;
-
         public T AddComponent<T>() where T : Component => (T)AddComponent(typeof(T));
         public Component AddComponent(Type type)
         {
@@ -133,7 +131,6 @@ namespace UnityEngine
             }
             return default;
         }
-        public T[] GetComponentsInChildren<T>() => GetComponentsInChildren<T>(false);
         public T[] GetComponentsInChildren<T>(bool includeInactive)
         {
             var list = new List<T>();
@@ -157,10 +154,7 @@ namespace UnityEngine
             return default;
         }
 
-        public void SendMessage(string methodName) => SendMessage(methodName, null, SendMessageOptions.RequireReceiver, false);
         public void SendMessage(string methodName, object value) => SendMessage(methodName, value, SendMessageOptions.RequireReceiver, true);
-        public void SendMessage(string methodName, object value, SendMessageOptions options) => SendMessage(methodName, value, options, true);
-        public void SendMessage(string methodName, SendMessageOptions options) => SendMessage(methodName, null, options, false);
         internal bool SendMessage(string methodName, object value, SendMessageOptions options, bool hasValue)
         {
             bool found = false;
@@ -169,26 +163,6 @@ namespace UnityEngine
             if (!found && options == SendMessageOptions.RequireReceiver)
                 Debug.LogError($"SendMessage {methodName} has no receiver!");
             return found;
-        }
-        public void BroadcastMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
-        {
-            bool found = false;
-            foreach (var go in Subtree(this)) found |= go.SendMessage(methodName, value, SendMessageOptions.DontRequireReceiver, value != null);
-            if (!found && options == SendMessageOptions.RequireReceiver) Debug.LogError($"BroadcastMessage {methodName} has no receiver!");
-        }
-        public void SendMessageUpwards(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
-        {
-            bool found = false;
-            for (Transform t = transformValue; !(t is null); t = t.parentTransform)
-                found |= t.go.SendMessage(methodName, value, SendMessageOptions.DontRequireReceiver, value != null);
-            if (!found && options == SendMessageOptions.RequireReceiver) Debug.LogError($"SendMessageUpwards {methodName} has no receiver!");
-        }
-        static List<GameObject> Subtree(GameObject root)
-        {
-            var list = new List<GameObject>();
-            void Walk(GameObject g) { if (!g.activeInHierarchy) return; list.Add(g); foreach (var c in g.transformValue.children) Walk(c.go); }
-            Walk(root);
-            return list;
         }
 
         public static GameObject Find(string name)
@@ -215,13 +189,6 @@ namespace UnityEngine
             foreach (var go in EngineLoop.objects)
                 if (!go.destroyed && go.tag == tag && go.activeInHierarchy) return go;
             return null;
-        }
-        public static GameObject[] FindGameObjectsWithTag(string tag)
-        {
-            var list = new List<GameObject>();
-            foreach (var go in EngineLoop.objects)
-                if (!go.destroyed && go.tag == tag && go.activeInHierarchy) list.Add(go);
-            return list.ToArray();
         }
     }
 }

@@ -13,7 +13,6 @@ namespace UnityEngine
         public Vector2 position { get; set; }
         public Vector2 deltaPosition { get; set; }
         public TouchPhase phase { get; set; }
-        public int tapCount { get; set; }
     }
 
     public static class Input
@@ -33,17 +32,9 @@ namespace UnityEngine
         internal static void EndFrame() { keys.Clear(); current = new Touch[0]; }
         internal static void Clear() { pendingKeys.Clear(); pendingTouches = null; EndFrame(); }
 
-        public static bool GetKey(KeyCode k) => keys.Contains(k);
-        public static bool GetKeyDown(KeyCode k) => keys.Contains(k);
         public static bool GetKeyUp(KeyCode k) => keys.Contains(k);
 
         public static int touchCount => current.Length;
         public static Touch GetTouch(int index) => current[index];
-        public static Touch[] touches => (Touch[])current.Clone();
-
-        public static Vector3 mousePosition => current.Length > 0 ? (Vector3)current[0].position : Vector3.zero;
-        public static bool GetMouseButton(int button) => button == 0 && current.Length > 0 && current[0].phase != TouchPhase.Ended && current[0].phase != TouchPhase.Canceled;
-        public static bool GetMouseButtonDown(int button) => button == 0 && current.Length > 0 && current[0].phase == TouchPhase.Began;
-        public static bool GetMouseButtonUp(int button) => button == 0 && current.Length > 0 && current[0].phase == TouchPhase.Ended;
     }
 }

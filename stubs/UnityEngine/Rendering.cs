@@ -1,4 +1,4 @@
-// Stands in for Unity's rendering types: Sprite, Texture/Texture2D, Font, TextAsset, Renderer/SpriteRenderer, Camera (orthographic mapping), ScreenCapture.
+// Stands in for Unity's rendering types: Sprite, Texture/Texture2D, Font, Renderer/SpriteRenderer, Camera (orthographic mapping), ScreenCapture.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -24,38 +24,18 @@ namespace UnityEngine
 
     public class Sprite : Object
     {
-        public Texture2D texture { get; private set; }
         public Rect rect { get; private set; } = new Rect(0, 0, 100, 100);
         public Vector2 pivot { get; private set; } = new Vector2(50, 50);
         public float pixelsPerUnit { get; private set; } = 100f;
         public Bounds bounds => new Bounds(
             new Vector3((rect.width / 2 - pivot.x) / pixelsPerUnit, (rect.height / 2 - pivot.y) / pixelsPerUnit, 0),
             new Vector3(rect.width / pixelsPerUnit, rect.height / pixelsPerUnit, 0));
-
-        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot) => Create(texture, rect, pivot, 100f);
-        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit) => new Sprite
-        {
-            texture = texture, rect = rect, pixelsPerUnit = pixelsPerUnit,
-            pivot = new Vector2(pivot.x * rect.width, pivot.y * rect.height),
-            name = texture ? texture.name : "",
-        };
     }
 
-    public class Font : Object
-    {
-        public Font() { }
-        public Font(string name) { this.name = name; }
-    }
-
-    public class TextAsset : Object
-    {
-        public string text => "";
-        public byte[] bytes => new byte[0];
-    }
+    public class Font : Object { }
 
     public class Renderer : Component
     {
-        public bool enabled = true;
         public string sortingLayerName = "Default";
         public int sortingOrder;
     }
@@ -64,7 +44,7 @@ namespace UnityEngine
     {
         public Sprite sprite;
         public Color color = Color.white;
-        public bool flipX, flipY;
+        public bool flipX;
     }
 
     public class Camera : Behaviour
@@ -94,8 +74,6 @@ namespace UnityEngine
         }
 
         public float aspect => (float)Screen.width / Screen.height;
-        public int pixelWidth => Screen.width;
-        public int pixelHeight => Screen.height;
 
         public Vector3 ViewportToWorldPoint(Vector3 v)
         {
@@ -108,11 +86,6 @@ namespace UnityEngine
             return new Vector3((w.x - p.x) / (2 * orthographicSize * aspect) + 0.5f, (w.y - p.y) / (2 * orthographicSize) + 0.5f, w.z - p.z);
         }
         public Vector3 ScreenToWorldPoint(Vector3 s) => ViewportToWorldPoint(new Vector3(s.x / Screen.width, s.y / Screen.height, s.z));
-        public Vector3 WorldToScreenPoint(Vector3 w)
-        {
-            var v = WorldToViewportPoint(w);
-            return new Vector3(v.x * Screen.width, v.y * Screen.height, v.z);
-        }
     }
 
     public static class ScreenCapture
@@ -133,7 +106,6 @@ namespace UnityEngine
 
     public class ScriptableObject : Object
     {
-        public static T CreateInstance<T>() where T : ScriptableObject => (T)CreateInstance(typeof(T));
         public static ScriptableObject CreateInstance(Type type)
         {
             var so = (ScriptableObject)Activator.CreateInstance(type, true);

@@ -18,7 +18,6 @@ namespace UnityEngine
         internal static void ClearCache() => cache.Clear();
         static string Root => Path.Combine(AppContext.BaseDirectory, "Resources");
 
-        public static Object Load(string path) => Load(path, typeof(Object));
         public static T Load<T>(string path) where T : Object => Load(path, typeof(T)) as T;
 
         public static Object Load(string path, Type type)
@@ -83,7 +82,6 @@ namespace UnityEngine
             return list.ToArray();
         }
 
-        public static T GetBuiltinResource<T>(string path) where T : Object => (T)GetBuiltinResource(typeof(T), path);
         public static Object GetBuiltinResource(Type type, string path)
         {
             var o = (Object)Activator.CreateInstance(type, true);
@@ -97,8 +95,6 @@ namespace UnityEngine
             op.Finish();
             return op;
         }
-
-        public static void UnloadAsset(Object asset) { }
 
         // ---- ScriptableObject data from JSON: fields by name (public ones and [SerializeField] private ones) ----
 

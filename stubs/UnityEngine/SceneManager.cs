@@ -10,8 +10,6 @@ namespace UnityEngine.SceneManagement
     {
         internal string sceneName;
         public string name => sceneName;
-        public bool isLoaded => sceneName != null;
-        public bool IsValid() => sceneName != null;
     }
 
     public static class SceneManager

@@ -6,11 +6,8 @@ namespace UnityEngine
         internal static double timeD, realtime;
         internal static long frame;
         public static float timeScale = 1f;
-        public static float fixedDeltaTime = 0.02f;
         public static float time => (float)timeD;
-        public static float unscaledTime => (float)realtime;
         public static float deltaTime => EngineLoop.DeltaTime * timeScale;
-        public static float unscaledDeltaTime => EngineLoop.DeltaTime;
         public static float realtimeSinceStartup => (float)realtime;
         public static int frameCount => (int)frame;
     }
