@@ -14,7 +14,7 @@ public class Pool : MonoBehaviour
         this.parent = parent;
     }
 
-    // An active copy under the parent: a pooled one that has left (deactivated, and no chara hidden while it plays, which stays focused), or a new one.
+    // An active copy under the parent: a pooled one that has left (deactivated; a chara hidden while it plays keeps its focus and stays taken), or a new one.
     public GameObject GetInstance()
     {
         objects.RemoveAll(x => x == null);
