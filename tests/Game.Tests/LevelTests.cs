@@ -7,7 +7,7 @@ using static Play;
 public class LevelTests
 {
     // A cafe past story 0 whose save stands at `level` (made input); the start rebuilds that level's goals from status_level.
-    static void StartAtLevel(int level, bool tutorial = false, Action<saveData> more = null)
+    internal static void StartAtLevel(int level, bool tutorial = false, Action<saveData> more = null)
     {
         Play.NewGameWith(s =>
         {
@@ -21,16 +21,16 @@ public class LevelTests
     }
 
     // made input: the count a goal has reached so far
-    static void Goal(levelDataGoal goal, int count) => Play.Save.levelGoalCount[(int)goal] = count;
+    internal static void Goal(levelDataGoal goal, int count) => Play.Save.levelGoalCount[(int)goal] = count;
 
-    static void UnlockFood1(saveData s)
+    internal static void UnlockFood1(saveData s)
     {
         s.money = 150;
         s.hasFood[1] = true;
         s.foodSituation[1] = itemSituation.SALE;
     }
 
-    static void BuyFood1()
+    internal static void BuyFood1()
     {
         Play.Do("tap storeBtn");
         Play.Do("tap foodIcon1");
@@ -64,12 +64,13 @@ public class LevelTests
     [Fact]
     public void ALevelUpUnlocksItsRewardsShowsThePopupWithItsStoryAndEndsTheTutorial()
     {
-        StartAtLevel(1, tutorial: true);
+        // the fish was bought when level 1 put it on sale
+        StartAtLevel(1, tutorial: true, more: s => { s.money = 400; s.foodSituation[1] = itemSituation.DISABLE; });
         Goal(levelDataGoal.chara, 19);
         Call(); // the 20th cat: level 2's only goal, status_level row 3
 
         Assert.Equal(2, Play.Save.nowLevel);
-        Assert.Equal(100, Play.Money);
+        Assert.Equal(500, Play.Money);
         Assert.False(Play.Save.hasTutorial);
         Assert.True(Play.Save.hasStory.ContainsKey(1));
 
@@ -84,6 +85,11 @@ public class LevelTests
         Play.Do("back");
         Play.Do("tap storeBtn");
         Assert.True(W.N("itemIcon1").activeInHierarchy); // the new toy is for sale
+        // the new room is a purchase that level 3's goal counts
+        Play.Do("tap item2Icon4");
+        Play.Do("tap createItemPopUpFor2/buyBtn");
+        Assert.Equal(100, Play.Money); // 500 paid, the goal's 100 coins given
+        Assert.Equal("0", Text("goal2_0/count"));
     }
 
     [Fact]

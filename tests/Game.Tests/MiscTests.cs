@@ -14,13 +14,8 @@ public class MiscTests
         Play.NewGame();
         Play.Do("back");
         Assert.False(W.N("storyBord").activeSelf);
-        // a level-up that unlocks story 4: closing its popup asks to share (sherePopUp); the level data has no such level, so the popup is fed one
-        W.N("levelUpPopUp").GetComponent<levelUpPopUp>().setContents(new status_level.Param
-        {
-            level = 3,
-            release = new[] { levelDataGoal.story, levelDataGoal.empty, levelDataGoal.empty },
-            release_count = new[] { 4, 0, 0 },
-        });
+        // the popup of the last level, which unlocks story 4: closing it asks to share (sherePopUp)
+        W.N("levelUpPopUp").GetComponent<levelUpPopUp>().init(dataManager.instance.levelState.param.Count - 1);
         Play.Wait(1);
         Play.Do("back");
         Assert.False(W.N("levelUpPopUp").activeSelf);

@@ -19,9 +19,14 @@ public class ShareTests
     [Fact]
     public void SharingForCoinsPaysFiveHundredOnce()
     {
-        Offered(s => s.shareSpecialBtn = true);
+        // the last level's level-up unlocks story 4: closing its popup offers the share
+        LevelTests.StartAtLevel(5);
+        LevelTests.Goal(levelDataGoal.food, 19);
+        Play.Do("tap table0_food");
+        RunUntil(() => Shown("levelUpPopUp/closeBtn"), 70f);
+        ShareLog.Records.Clear();
         int before = Play.Money;
-        Play.Do("tap shereEventBtn");
+        Play.Do("tap levelUpPopUp/closeBtn");
         Assert.True(Shown("sherePopUp"));
         Assert.False(Shown("shereEventBtn"));
 

@@ -55,10 +55,13 @@ public class StoreTests
     [Fact]
     public void OnlyTheNextTableCanBeBoughtAndItStandsOnTheField()
     {
-        OpenStore(1000, s =>
-        {
-            foreach (int id in new[] { 1, 2 }) { s.hasItemFor2[id] = true; s.itemSituationFor2[id] = itemSituation.SALE; }
-        });
+        // level 3 ended from the store by buying the fish: its level-up puts the second and third tables on sale
+        LevelTests.StartAtLevel(2, more: s => { LevelTests.UnlockFood1(s); s.money = 1050; });
+        LevelTests.Goal(levelDataGoal.food, 8);
+        LevelTests.BuyFood1();
+        Play.Wait(4f);
+        Play.Do("tap levelUpPopUp/closeBtn");
+        Assert.True(StoreShown);
         Play.Do("tap item2Icon2"); // three tables while one stands
         Play.Do("tap createItemPopUpFor2/buyBtn");
         Assert.True(yesNobox.instance.isUse);

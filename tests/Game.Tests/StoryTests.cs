@@ -15,10 +15,8 @@ public class StoryTests
     [Fact]
     public void Story0ReadsPageByPageToTheEndAndCountsTheStoryGoal()
     {
-        Play.NewGame();
-        // no level in the data has a story goal: give the current one a goal of 20 stories
-        Play.Save.levelGoalCount[(int)levelDataGoal.story] = 0;
-        Play.Save.levelAryIndex[(int)levelDataGoal.story] = 2;
+        // a cafe at level 3 done (level 4 has a story goal), story 0 not yet read as in a new game
+        Play.NewGameWith(s => { s.nowLevel = 3; s.levelGoalCount.Clear(); s.levelAryIndex.Clear(); s.hasStory[0] = true; });
 
         Assert.True(Shown("storyBord"));
         Assert.Equal("Chapter 1: The empty cafe", Text("titleTxt"));
