@@ -44,7 +44,7 @@ public class MiscTests
         {
             Play.Do("tap table0_food");
             food = W.N("table0_food").GetComponent<field_food>();
-            for (float end = Time.time + 5f; !food.hasFood && Time.time < end;) EngineLoop.Frame();
+            Play.RunUntil(() => food.hasFood, 5f);
             return food.getEatCount();
         }
         // a plate served when the game quits, started again an hour later
