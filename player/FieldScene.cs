@@ -163,6 +163,8 @@ public static class FieldScene
         W.Set(ojisan, "col", ojisan.GetComponent<BoxCollider2D>());
         W.Set(ojisan, "anim", ojisan.GetComponent<Animator>());
         W.Set(ojisan, "obj", W.Obj("ojisanBody", ojisan.transform, typeof(SpriteRenderer)));
+        // he comes with the level-up that clears level 2 (status_level row 3, the one that ends the tutorial)
+        gm.levelUpEvent.AddListener((state, index) => { if (index == 3 && !data.saveObj.isOjisanUnlock) ojisan.show(); });
 
         var subStory = W.Obj("field_subStoryManager", null, typeof(field_subStoryManager)).GetComponent<field_subStoryManager>();
 

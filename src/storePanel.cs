@@ -355,6 +355,7 @@ public class storePanel : menuPanel
 				commentManager.instance.showEvent(commentEvent.buyItem, contentsType.item, this.popUp.itemID);
                 gameManager.instance.tutorial(tutorialType.buyItem, this.popUp.itemID);
                 gameManager.instance.buyEvent.Invoke(contentsType.item, this.popUp.itemID);
+                dataManager.instance.checkLevelUp(levelDataGoal.item, 1, true);
                 break;
 
             case itemSituation.SET:

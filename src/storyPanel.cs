@@ -156,6 +156,7 @@ public class storyPanel : menuPanel
 		if (this.isNewStory)
 		{
 			dataManager.instance.checkLevelUp(levelDataGoal.story, 1, true);
+			this.isNewStory = false;
 		}
 	}
 

@@ -93,6 +93,17 @@ public class LevelTests
     }
 
     [Fact]
+    public void AToyBoughtCountsTowardTheThingsBoughtGoal()
+    {
+        StartAtLevel(2, more: s => { s.money = 460; s.hasItem[1] = true; s.itemSituation[1] = itemSituation.SALE; });
+        Play.Do("tap storeBtn");
+        Play.Do("tap itemIcon1");
+        Play.Do("tap createItemPopUp/buyBtn"); // the ball: level 3's one thing bought
+        Assert.Equal(1, Play.Save.levelGoalCount[(int)levelDataGoal.item]);
+        Assert.Equal(460 - 200 + 100, Play.Money);
+    }
+
+    [Fact]
     public void ALevelCompletedFromTheStoreBringsTheStoreBackWithItsNewGoods()
     {
         StartAtLevel(2, more: UnlockFood1);

@@ -101,16 +101,32 @@ public class MiscTests
     [Fact]
     public void TheOjisanRefillsPlatesWhilePaidFor()
     {
-        Play.NewGameWith(s => { s.isOjisanUnlock = true; s.money = 1000; });
-        Play.Do("back");
+        // he comes with the level-up that clears level 2, his message about 5 s later
+        LevelTests.StartAtLevel(1, more: s => s.money = 1000);
+        Assert.False(W.N("ojisanBody").activeSelf);
+        LevelTests.Goal(levelDataGoal.chara, 19);
+        Play.Call();
+        Play.Wait(4.5f);
+        Assert.False(W.N("ojisanBody").activeSelf);
+        Play.Wait(1f);
         Assert.True(W.N("ojisanBody").activeSelf);
+        Assert.Contains("おじさん", yesNobox.instance.mainTxt.text);
+        Play.Do("tap yesBtn");
+        Play.Do("back");
+
+        // started again he is still there, with no second message
+        Play.Restart();
+        Assert.True(W.N("ojisanBody").activeSelf);
+        Play.Wait(6f);
+        Assert.False(yesNobox.instance.isUse);
+
         Play.Do("tap field_ojisan");
         Assert.True(W.N("ojisanPopUpWrap").activeSelf);
 
         var popup = W.N("ojisanPopUp").GetComponent<ojisanPopUp>();
-        int price = ((ojisanPopUp.btnStatus[])W.Get(popup, "btns"))[0].price * Play.Save.tableCount;
+        int price = ((ojisanPopUp.btnStatus[])W.Get(popup, "btns"))[0].price * Play.Save.tableCount, money = Play.Money;
         Play.Do("tap ojisanBtn0");
-        Assert.Equal(1000 - price, Play.Money);
+        Assert.Equal(money - price, Play.Money);
         Assert.True(W.N("ojisanStatusWrap").activeSelf);
 
         // while paid for, each empty plate is filled again without a tap

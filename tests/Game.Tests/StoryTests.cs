@@ -47,6 +47,41 @@ public class StoryTests
         Assert.Equal(1, Play.Save.levelGoalCount[(int)levelDataGoal.story]);
     }
 
+    // opens story `id` from the gallery, reads it to its end and closes the gallery
+    static void ReadInGallery(int id)
+    {
+        Play.Do("tap storyPanelBtn");
+        Play.Do("tap storyIcon" + id);
+        Play.Wait(1);
+        for (int i = 0; i < 40 && Shown("nextBtn"); i++) Play.Do("tap nextBtn");
+        Play.Do("tap storyCloseBtn");
+        Play.Do("tap storyBackBtn");
+    }
+
+    [Fact]
+    public void AStoryReadCountsTheStoryGoalAtOneGalleryCloseOnly()
+    {
+        // story 1 read at level 3, which has no story goal
+        LevelTests.StartAtLevel(2, more: s => { LevelTests.UnlockFood1(s); s.hasStory[1] = true; });
+        ReadInGallery(1);
+        LevelTests.Goal(levelDataGoal.food, 8);
+        LevelTests.BuyFood1();
+        Assert.Equal(3, Play.Save.nowLevel);
+        Play.Wait(4f);
+        Play.Do("back");
+        Play.Do("back");
+
+        // at level 4 a bare open and close of the gallery leaves the story goal as it is
+        Play.Do("tap storyPanelBtn");
+        Play.Wait(1);
+        Play.Do("tap storyBackBtn");
+        Assert.Equal(0, Play.Save.levelGoalCount[(int)levelDataGoal.story]);
+
+        // the new story 2, read and closed in the gallery, counts
+        ReadInGallery(2);
+        Assert.Equal(1, Play.Save.levelGoalCount[(int)levelDataGoal.story]);
+    }
+
     [Fact]
     public void BuyingTheBoxUnlocksSubStory1AndThePopupOpensIt()
     {
