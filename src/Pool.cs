@@ -20,8 +20,9 @@ public class Pool : MonoBehaviour
         objects.RemoveAll(x => x == null);
         foreach (GameObject obj in objects)
         {
+            if (obj.activeSelf) continue;
             chara c = obj.GetComponent<chara>();
-            if (!obj.activeSelf && (c == null || !c.isFocus))
+            if (c == null || !c.isFocus)
             {
                 obj.SetActive(true);
                 return obj;
