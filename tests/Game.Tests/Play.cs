@@ -67,4 +67,10 @@ public static class Play
     public static bool Shown(string name) => W.N(name).activeInHierarchy;
 
     public static string Text(string name) => W.N(name).GetComponent<UnityEngine.UI.Text>().text;
+
+    // taps Next on the open story until its last page
+    public static void ReadToEnd()
+    {
+        for (int i = 0; i < 40 && Shown("nextBtn"); i++) Do("tap nextBtn");
+    }
 }

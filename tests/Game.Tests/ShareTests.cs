@@ -60,7 +60,7 @@ public class ShareTests
     {
         Play.NewGame();
         ShareLog.Records.Clear();
-        for (int i = 0; i < 40 && Shown("nextBtn"); i++) Play.Do("tap nextBtn");
+        Play.ReadToEnd();
         Play.Do("tap storyShareBtn");
         Play.Wait(0.5f);
         Assert.Single(ShareLog.Records);

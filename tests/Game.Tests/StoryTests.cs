@@ -53,7 +53,7 @@ public class StoryTests
         Play.Do("tap storyPanelBtn");
         Play.Do("tap storyIcon" + id);
         Play.Wait(1);
-        for (int i = 0; i < 40 && Shown("nextBtn"); i++) Play.Do("tap nextBtn");
+        Play.ReadToEnd();
         Play.Do("tap storyCloseBtn");
         Play.Do("tap storyBackBtn");
     }
