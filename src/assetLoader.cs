@@ -84,6 +84,10 @@ public class assetLoader : MonoBehaviour {
         if(!startIint && !endIint) {
             yield return StartCoroutine(Initialize());
         }
+        //初期化中なら終わるまで待つ
+        while(!endIint) {
+            yield return null;
+        }
 
         //タイプで指定されたオブジェクトのアセットを要求
         var request = AssetBundleManager.LoadAssetAsync(bundleName, targetName, typeof(T));
@@ -117,6 +121,10 @@ public class assetLoader : MonoBehaviour {
         //初期化が終わってないのに使おうとしてるなら、初期化処理開始
         if(!startIint && !endIint) {
             yield return StartCoroutine(Initialize());
+        }
+        //初期化中なら終わるまで待つ
+        while(!endIint) {
+            yield return null;
         }
 
         //タイプで指定されたオブジェクトのアセットを要求

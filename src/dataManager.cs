@@ -285,7 +285,7 @@ public class dataManager : MonoBehaviour{
 	//スライスしたスプライトを
 	public Sprite[] loadSliceSprite(contentsType type ,string name){
 		Sprite[] loadedObjects = Resources.LoadAll<Sprite>(resoucePath[(int)type] + "/" + name);
-		if(loadedObjects == null){
+		if(loadedObjects == null || loadedObjects.Length == 0){
 			Debug.LogError(name + "って画像はないよ");
 		}
 		return loadedObjects;

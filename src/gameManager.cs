@@ -84,7 +84,7 @@ public class gameManager : MonoBehaviour
     private WaitForSeconds waitTime = new WaitForSeconds(1);
 
     private shareManager shareMangerInstance;
-    public string storeUrl { get { return androidStoreUrl; } }
+    public string storeUrl { get { return Application.platform == RuntimePlatform.IPhonePlayer ? appStoreUrl : androidStoreUrl; } }
     public int BannerShowLevel { get { return bannerShowLevel; } }
     public string InfomationUrl { get { return socialInfoMation.infoUrl; } }
     public bool isShowUI { get; set; }
@@ -210,10 +210,7 @@ public class gameManager : MonoBehaviour
         
         hyoukaSpecialPopUpBtn();
         shareSpecialBtn();
-        showPresent();
         showBunney();
-
-        freeFlyerNextWaitTime = 20;
     }
 
     private IEnumerator getSocialInfoFromServer()
@@ -498,7 +495,7 @@ public class gameManager : MonoBehaviour
 
     private IEnumerator _Post(string url, string bodyJsonString, Action<bool, string> callBack,string basics)
     {
-        var request = new UnityWebRequest(url, "POST");
+        using var request = new UnityWebRequest(url, "POST");
         byte[] bodyRaw = Encoding.UTF8.GetBytes(bodyJsonString);
         request.uploadHandler = new UploadHandlerRaw(bodyRaw);
         request.downloadHandler = new DownloadHandlerBuffer();

@@ -59,7 +59,7 @@ public static class saveMsgPack
 		byte[] enc = null;
 		string path = createPass(typeof(T).Name);
 		// ファイルを開く
-		using (FileStream fs = new FileStream(path, FileMode.OpenOrCreate, FileAccess.ReadWrite))
+		using (FileStream fs = new FileStream(path, FileMode.Open, FileAccess.Read))
 		using (BinaryReader r = new BinaryReader(fs))
 		{
 			int count = r.ReadInt32();

@@ -40,6 +40,10 @@ public class testFlightDirection : MonoBehaviour {
         _endTestLevel = (endTestLevel * 4) - 1;
     }
 
+    private void OnDestroy() {
+        SceneManager.sceneLoaded -= OnSceneLoaded;
+    }
+
     public void loadFieldSean() {
         SceneManager.LoadSceneAsync("loading");
     }

@@ -89,6 +89,7 @@ public class timeManager : MonoBehaviour
 			timeContents[i].callBack();
 
 			timeContents.RemoveAt(i);
+			i--;
 		}
 
 
@@ -179,7 +180,7 @@ public class timeManager : MonoBehaviour
 	public void hourly(UnityAction<string> callBack)
 	{
 		oneHourCallBack.Add(callBack);
-		if (oneHourCoroutine != null)
+		if (oneHourCoroutine != null && oneHourCallBack.Count == 1)
 		{
 			StopCoroutine(oneHourCoroutine);
 		}

@@ -1,5 +1,5 @@
 /*
- * Extension that shuffles a list in place by swapping each position with a random one, returning
+ * Extension that shuffles a list in place by swapping each position with a random one at or after it, returning
  * the same list so calls can be chained.
  */
 using System;
@@ -14,7 +14,7 @@ public static class utils
 		for (int i = 0; i < list.Count; i++)
 		{
 			T tmp = list[i];
-			int r_i = UnityEngine.Random.Range(0, list.Count);
+			int r_i = UnityEngine.Random.Range(i, list.Count);
 			list[i] = list[r_i];
 			list[r_i] = tmp;
 		}

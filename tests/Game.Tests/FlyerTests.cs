@@ -87,6 +87,15 @@ public class FlyerTests
     }
 
     [Fact]
+    public void PresentTimeCountsTheTimeAwayOnceAtAStart()
+    {
+        Field();
+        Play.RestartAfter(2000);
+        Assert.Null(Present);
+        Assert.InRange(Play.Save.presentTime, 2000, 2100);
+    }
+
+    [Fact]
     public void PresentRefusedIsRemovedUnpaid()
     {
         Field();

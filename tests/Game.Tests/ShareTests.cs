@@ -90,6 +90,23 @@ public class ShareTests
     }
 
     [Fact]
+    public void ReviewOnAnIPhoneOpensTheAppStore()
+    {
+        Offered(s => s.hyoukaSpecialBtn = true);
+        Environment.SetEnvironmentVariable("UNITY_PLATFORM", "IPhonePlayer");
+        try
+        {
+            Play.Do("tap shereEventBtn");
+            Play.Do("tap sherePopUp/shareBtn");
+        }
+        finally
+        {
+            Environment.SetEnvironmentVariable("UNITY_PLATFORM", null);
+        }
+        Assert.Equal(new[] { "https://example.com/store/ios" }, EngineLoop.OpenedUrls);
+    }
+
+    [Fact]
     public void ReviewOfflineGivesTheAlertAndNothing()
     {
         Offered(s => s.hyoukaSpecialBtn = true);
