@@ -65,6 +65,11 @@ public class animateMenuPanels : MonoBehaviour
         androidBackBtnClient.OnClickBackEmptyContents += tapAndroidBtnEvent;
     }
 
+    void OnDestroy()
+    {
+        androidBackBtnClient.OnClickBackEmptyContents -= tapAndroidBtnEvent;
+    }
+
     /// <summary>
     /// Android端末のバックボタン押下時のイベント
     /// はい・いいえでゲーム終了を確認する

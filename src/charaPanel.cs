@@ -20,7 +20,7 @@ public class charaPanel : menuPanel
         {
             if (i < dataManager.instance.charaState.param.Count)
             {
-                charaPrefab[i].myID = dataManager.instance.charaState.param[i].sprite;
+                charaPrefab[i].myID = i;
                 charaPrefab[i].tapIcon.AddListener(clickIcon);
             }
         }

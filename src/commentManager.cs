@@ -49,6 +49,7 @@ public class commentManager : MonoBehaviour
         else if (instance != this)
         {
             Destroy(gameObject);
+            return;
         }
         
 
@@ -95,7 +96,7 @@ public class commentManager : MonoBehaviour
     }
 
     void OnApplicationPause (bool pauseStatus) {
-        if(pauseStatus)
+        if(!pauseStatus)
         {
             openApp();
         }
@@ -190,6 +191,7 @@ public class commentManager : MonoBehaviour
             case contentsType.item2:
             case contentsType.food:
             case contentsType.story:
+            case contentsType.subStory:
             case contentsType.interior:
                 if(type == contentsType.item)
                 {
@@ -226,7 +228,7 @@ public class commentManager : MonoBehaviour
                 txt.txt = string.Format("{0} {1}",name, txt.txt);
                 show_txtContents(txt);
 
-                if(type != contentsType.story)
+                if(type != contentsType.story && type != contentsType.subStory)
                 {
                     txt = get_txtContents(commentSheetName.hanyou, 2);
                 }else{

@@ -61,8 +61,8 @@ public class createFoodPopUp : popUpContents
 		nameTxt.text = dataManager.instance.foodState.param[itemKey].name;
         discTxt.text = dataManager.instance.foodState.param[itemKey].disc;
         priceTxt.text = dataManager.instance.foodState.param[itemKey].price.ToString("#,0");
-		sprite.sprite = dataManager.instance.loadSprite(contentsType.food, dataManager.instance.foodState.param[dataManager.instance.foodState.param[itemKey].sprite].foodImgName);
-		foodID = dataManager.instance.foodState.param[itemKey].sprite;
+		sprite.sprite = dataManager.instance.loadSprite(contentsType.food, dataManager.instance.foodState.param[itemKey].foodImgName);
+		foodID = itemKey;
 
         changeBtnState((int)dataManager.instance.saveObj.foodSituation[itemKey]);
 

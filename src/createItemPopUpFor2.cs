@@ -92,8 +92,8 @@ public class createItemPopUpFor2 : popUpContents {
                     dataManager.instance.saveObj.itemSituationFor2[itemID];
 
         if(dataManager.instance.itemStateFor2.param[itemID].type != 2){
-            changeBtnState((int)dataManager.instance.saveObj.itemSituationFor2[itemKey]);
-            buyBtn.interactable = dataManager.instance.saveObj.itemSituationFor2[itemKey] == itemSituation.SALE;
+            changeBtnState((int)mySituation);
+            buyBtn.interactable = mySituation == itemSituation.SALE;
         }else{
             var btnState = mySituation != itemSituation.DISABLE ? (int) mySituation : 1;
             changeBtnState (btnState);

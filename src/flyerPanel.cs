@@ -127,7 +127,7 @@ public class flyerPanel : menuPanel {
             admobManager.instance.showInterstitial();
         } else {
             admobManager.instance.admobEvent.AddListener(admobEvent);
-            MonoSingleton<ADManager, ADBase>.Instance.OpenAd("videofreecoin", (bool complete) => { if (complete) finishVideoAd(); });
+            MonoSingleton<ADManager, ADBase>.Instance.OpenAd("videofreecoin", (bool complete) => { if (complete) finishVideoAd(); else backBtn.interactable = buyBtn.interactable = freeBtn.interactable = true; });
         }
     }
 
@@ -184,6 +184,7 @@ public class flyerPanel : menuPanel {
         }
 
         if (type == admob_type.interstitial && state == admob_state.closed) {
+            succsessVideReword = true;
             endVideoAd = true;
             freeBtn.interactable = true;
             admobManager.instance.admobEvent.RemoveListener(admobEventForInterSticial);
@@ -204,7 +205,7 @@ public class flyerPanel : menuPanel {
             gameManager.instance.freeFlyerShowCounter++;
         }
 
-        if (state != admob_state.failedToLoad || state != admob_state.loaded) {
+        if (state != admob_state.failedToLoad && state != admob_state.loaded) {
             freeBtn.interactable = true;
         }
     }

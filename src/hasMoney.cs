@@ -54,6 +54,7 @@ public class hasMoney : MonoBehaviour
 				sb.Length = 0;
 			}
 			else{
+				tempMoney = showMoney;
 				sb.AppendFormat("{0:#,0}",this.showMoney);
 				moneyUI.text = sb.ToString();
 				sb.Length = 0;
@@ -64,5 +65,10 @@ public class hasMoney : MonoBehaviour
 		}
 		isLoop = false;
 
+	}
+
+	private void OnDisable()
+	{
+		isLoop = false;
 	}
 }

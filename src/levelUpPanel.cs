@@ -364,7 +364,7 @@ public class levelUpPanel : menuPanel
         for (int i = 0; i < script.clearTxt.Length; i++)
         {
             string text = string.Empty;
-            switch (content.release[0])
+            switch (content.release[i])
             {
                 case levelDataGoal.item:
                     text = nekoLangs.NEW_ITEM.load();
@@ -383,7 +383,7 @@ public class levelUpPanel : menuPanel
                     break;
                 case levelDataGoal.money:
                     sb.Length = 0;
-                    sb.Append(string.Format("{0:#,0}", content.release_count[0]));
+                    sb.Append(string.Format("{0:#,0}", content.release_count[i]));
                     sb.Append(nekoLangs.COIN.load());
                     text = sb.ToString();
                     sb.Length = 0;

@@ -118,12 +118,12 @@ public class miniObj_clickAddChara : MonoBehaviour
 
 	public void finishAnime()
 	{
-		if (endLoopAnime) {
+		if (!endLoopAnime) {
 			
 			if (loopAnimeCoroutine != null) {
 				StopCoroutine(loopAnimeCoroutine);
 			}
-			endLoopAnime = false;
+			endLoopAnime = true;
 		}
 
 		newObj.SetActive(false);

@@ -113,7 +113,7 @@ public class ojisanPopUp : MonoBehaviour {
         if(isStop){
             StopCoroutine(moveCharaIenumrator);
         }else{
-            StartCoroutine(moveCharaIenumrator);
+            moveCharaCorutine = StartCoroutine(moveCharaIenumrator);
         }
     }
 

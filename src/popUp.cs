@@ -39,6 +39,7 @@ public class popUp : MonoBehaviour,IAndroidBackBtnHandler {
 	}
 
     private void OnDisable() {
+        if(null == contents) return;
         contents.transform.SetParent(pool.transform,false);
         contents = null;
     }

@@ -59,6 +59,7 @@ public class tutorialControler : MonoBehaviour
     {
         langCommentLoader.Dispose();
         langTutoriralLoader.Dispose();
+        gameManager.instance.tutorialEvent.RemoveListener(tutorialEvent);
     }
 
     private void tutorialEvent(tutorialType type, int count = 0) 

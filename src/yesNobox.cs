@@ -111,6 +111,7 @@ public class yesNobox : MonoBehaviour, IAndroidBackBtnHandler
         }
         else {
             androidBackBtnClient.remove(this);
+            wrap.SetActive(false);
 
         }
     }

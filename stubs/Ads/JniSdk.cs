@@ -37,7 +37,8 @@ public static class JniSdk
                 Debug.LogWarning("JniSdk.ShowVideo: no object named " + parts[0]);
                 return;
             }
-            target.SendMessage(parts[1], parts[2]);
+            // UNITY_ADS_SKIP=1: the user skipped the video, so it reports not complete.
+            target.SendMessage(parts[1], Environment.GetEnvironmentVariable("UNITY_ADS_SKIP") == "1" ? parts[2].Replace("#true", "#false") : parts[2]);
         });
     }
 

@@ -69,6 +69,18 @@ public class FlyerTests
     }
 
     [Fact]
+    public void SkippedFreeVideoGivesNoFlyerAndLeavesThePanelUsable()
+    {
+        Field();
+        Environment.SetEnvironmentVariable("UNITY_ADS_SKIP", "1");
+        try { StartFreeFlyer(); }
+        finally { Environment.SetEnvironmentVariable("UNITY_ADS_SKIP", null); }
+        Assert.True(Sys.freeAddCharaTime <= 0);
+        Assert.True(Interactable("flyerBackBtn"));
+        Assert.True(Interactable("flyerFreeBtn"));
+    }
+
+    [Fact]
     public void PresentPaysAfterItsVideo()
     {
         Field();
