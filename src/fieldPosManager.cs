@@ -60,7 +60,7 @@ public class fieldPosManager : MonoBehaviour {
         targetAndIdx basis = new targetAndIdx();
         for(int i = 0; i < goalPos.Count; i++) {
             distance = Vector2.Distance(goalPos[i], target);
-            if(saveDistance == 0 || saveDistance > distance) {
+            if(i == 0 || saveDistance > distance) {
                 saveDistance = distance;
                 basis.pos = goalPos[i];
                 basis.idx = i;
@@ -75,7 +75,7 @@ public class fieldPosManager : MonoBehaviour {
         for(int i = 0; i < target.Length; i++) {
             distancey = target[i].y - goal.y;
             if(distancey < 0) { distancey *= -1; }
-            if(saveDistancey == 0 || saveDistancey > distancey) {
+            if(i == 0 || saveDistancey > distancey) {
                 saveDistancey = distancey;
                 basisy = target[i];
             }
@@ -88,7 +88,7 @@ public class fieldPosManager : MonoBehaviour {
 
         for(int i = 0; i < target.Length; i++) {
             distance = Vector2.Distance(goal, target[i]);
-            if(saveDistance == 0 || saveDistance > distance) {
+            if(i == 0 || saveDistance > distance) {
                 saveDistance = distance;
                 basis = target[i];
             }

@@ -582,6 +582,7 @@ public class fieldSean : MonoBehaviour
         {
             if (isActiveAutoMove == 0)
             {
+                isActiveAutoMove = -1; // 最初の待ち時間の間も二つ目を起動しない
                 StartCoroutine(_autoSpownChara());
             }
         }
@@ -589,6 +590,7 @@ public class fieldSean : MonoBehaviour
     IEnumerator _autoSpownChara()
     {
         yield return new WaitForSeconds(autoCharaStartSpownTime);
+        isActiveAutoMove = 0;
         while (true)
         {
             isActiveAutoMove++;

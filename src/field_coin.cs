@@ -20,7 +20,7 @@ public class field_coin : MonoBehaviour {
         isKinematic = false;
         rigid.bodyType = RigidbodyType2D.Dynamic;
         col.isTrigger = false;
-        rigid.AddForce ( transform.position += new Vector3(0.3f, 2f, 0f) );
+        rigid.AddForce ( new Vector3(0.3f, 2f, 0f) );
     }
 
 

@@ -52,6 +52,7 @@ public class field_coinBox : MonoBehaviour, IPointerClickHandler {
             } else {
                 showAndAddScoreMoney (showPrice [0]);
                 showPrice.RemoveAt (0);
+                yield break;
             }
         }
     }

@@ -27,6 +27,7 @@ public class field_interior_ghost : MonoBehaviour
   private readonly int ANIM_IDLE = Animator.StringToHash("idleGorst");
   private bool isUseGhost = false;
   private bool isGoToItemAnimation = false;
+  private bool isMove = false; // 移動処理を登録しているか
 
   private int charaID = 0;
 
@@ -69,6 +70,7 @@ public class field_interior_ghost : MonoBehaviour
   {
     this.isUseGhost = true;
     this.isGoToItemAnimation = true;
+    this.isMove = false;
     this.charaID = charaID;
     this.startPos = startPos;
     this.endPos = endPos;
@@ -95,15 +97,16 @@ public class field_interior_ghost : MonoBehaviour
 
   void stopTime (bool isStop)
   {
-    if (!this.isUseGhost) return;
+    if (!this.isUseGhost || !this.isMove) return;
 
+    UnityAction move = this.isGoToItemAnimation ? (UnityAction)myUpdateForGotoItem : myUpdateForGotoOutSide;
     if (isStop)
     {
-      gameManager.instance.myUpdate.RemoveListener(myUpdateForGotoItem);
+      gameManager.instance.myUpdate.RemoveListener(move);
     }
     else
     {
-      gameManager.instance.myUpdate.AddListener(myUpdateForGotoItem);
+      gameManager.instance.myUpdate.AddListener(move);
     }
   }
 
@@ -156,6 +159,7 @@ public class field_interior_ghost : MonoBehaviour
     if (distance < 0.15f)
     {
       gameManager.instance.myUpdate.RemoveListener(myUpdateForGotoItem);
+      this.isMove = false;
       this.OnPutChara?.Invoke();
       this.OnPutChara = null;
 
@@ -250,6 +254,7 @@ public class field_interior_ghost : MonoBehaviour
     StartCoroutine(fieldSean.instance.delay (0.5f, () =>
     {
       // モブに目標地点まで移動してもらう
+      this.isMove = true;
 
       if (this.isGoToItemAnimation)
       {
@@ -261,6 +266,8 @@ public class field_interior_ghost : MonoBehaviour
         // キャラが画面外に出たら,キャラを消す
         StartCoroutine(_outOfScreenDestroyChara());
       }
+      // 止まっている間なら再開まで動かない
+      if (gameManager.instance.isStopTime) this.stopTime(true);
     }));
   }
 

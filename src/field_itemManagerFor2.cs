@@ -38,7 +38,7 @@ public class field_itemManagerFor2 : MonoBehaviour
                 {
                     count = dataManager.instance.saveObj.tableCount;
                 }
-                foodManager.setTable(dataManager.instance.itemStateFor2.param[itemID].count, true);
+                foodManager.setTable(count, true);
                 break;
             case (int)item2Type.ROOM:
                 room.sprite = dataManager.instance.loadSprite

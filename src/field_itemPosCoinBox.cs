@@ -82,7 +82,7 @@ public class field_itemPosCoinBox : MonoBehaviour, IPointerClickHandler
 
         coinBox.showAndAddScoreMoney(showPriceAry[0]);
         showPriceAry.RemoveAt(0);
-        gameObject.SetActive(false);
+        if (showPriceAry.Count == 0) gameObject.SetActive(false);
     }
 
     private Vector3 randomPos(bool isFirst)

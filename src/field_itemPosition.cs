@@ -178,7 +178,7 @@ public class field_itemPosition : fieldPos , IPointerClickHandler {
         if (isStop) {
             StopCoroutine(moveCharaIenumrator);
         } else {
-            StartCoroutine(moveCharaIenumrator);
+            moveCharaCorutine = StartCoroutine(moveCharaIenumrator);
         }
     }
 
@@ -296,9 +296,11 @@ public class field_itemPosition : fieldPos , IPointerClickHandler {
     public void resetItemAndAllChara() {
         if (moveCharaIenumrator != null) {
             StopCoroutine(moveCharaIenumrator);
+            moveCharaIenumrator = null;
         }
         if (moveCharaCorutine != null) {
             StopCoroutine(moveCharaCorutine);
+            moveCharaCorutine = null;
         }
         if (chara != null) {
             chara.SetActive(true);

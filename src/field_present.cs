@@ -51,7 +51,7 @@ public class field_present : MonoBehaviour, IPointerClickHandler {
         yesNobox.instance.setEvent(() => {
             clickObj = true;
             // 広告動画を表示
-            MonoSingleton<ADManager, ADBase>.Instance.OpenAd("videofreecoin", (bool complete) => { if (complete) fnishVideoAdAddCoin(); });
+            MonoSingleton<ADManager, ADBase>.Instance.OpenAd("videofreecoin", (bool complete) => { if (complete) fnishVideoAdAddCoin(); else col.enabled = true; });
         }, ()=>{
             admobManager.instance.admobEvent.RemoveListener(admobEvent);
             Destroy(gameObject);

@@ -137,9 +137,8 @@ public class field_setFood : MonoBehaviour {
         nowEmptyFood = 0;
         for (int i = 0; i < dataManager.instance.saveObj.tableCount; i++) {
             ifHasFoodAddCheck[i] = table[i].ifHasFoodAddCorutine();
-            if (!ifHasFoodAddCheck[i]) {
-                nowEmptyFood++;
-            }
+            // 음식 있는 테이블은 stockClickFoodCorutine 에서 -1 되므로 모든 테이블 +1
+            nowEmptyFood++;
         }
         for (int i = 0; i < ifHasFoodAddCheck.Length; i++) {
             if (ifHasFoodAddCheck[i]) {
@@ -194,7 +193,7 @@ public class field_setFood : MonoBehaviour {
                         index = i;
                     }
                 }
-                yield return StartCoroutine(clickStockIEnumerator[index]);
+                yield return clickStockIEnumerator[index];
                 clickStockIEnumerator.RemoveAt(index);
                 clickStockPos.RemoveAt(index);
             }

@@ -21,7 +21,7 @@ public class paraparaAnime : MonoBehaviour {
         if(sprite.Length == 0) {
             return;
         }else if(sprite.Length == 1){
-            render.sprite = sprite[0];
+            _stopAnime(sprite[0]);
             return;
         }
 
@@ -52,7 +52,7 @@ public class paraparaAnime : MonoBehaviour {
                     nowInterValRoopCount = 0;
                 }
             } else {
-                if (nowInterValRoopCount < interValRoopMaxCount) {
+                if (nowInterValRoopCount <= interValRoopMaxCount) {
                     __interval = 0f;
                 }
             }

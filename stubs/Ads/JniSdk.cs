@@ -13,6 +13,12 @@ public static class JniSdk
         get { return Environment.GetEnvironmentVariable("UNITY_ADS_NO_FILL") == "1"; }
     }
 
+    // UNITY_ADS_SKIP=1 means the user skips the video: the result sent ends in "#false".
+    static bool Skip
+    {
+        get { return Environment.GetEnvironmentVariable("UNITY_ADS_SKIP") == "1"; }
+    }
+
     // msg is "objectName|method|arg"; once the video has played, method is sent to that object
     // with arg, as the native side does through UnitySendMessage.
     public static void ShowVideo(string msg)
@@ -29,6 +35,7 @@ public static class JniSdk
             return;
         }
         Debug.Log("JniSdk.ShowVideo: playing video for " + parts[0] + "." + parts[1]);
+        string arg = Skip ? parts[2].Replace("#true", "#false") : parts[2];
         SdkCallbacks.After(VideoSeconds, () =>
         {
             GameObject target = GameObject.Find(parts[0]);
@@ -37,7 +44,7 @@ public static class JniSdk
                 Debug.LogWarning("JniSdk.ShowVideo: no object named " + parts[0]);
                 return;
             }
-            target.SendMessage(parts[1], parts[2]);
+            target.SendMessage(parts[1], arg);
         });
     }
 

@@ -87,6 +87,25 @@ public class FlyerTests
     }
 
     [Fact]
+    public void PresentWhoseVideoIsSkippedStaysUnpaidAndCanBeTappedAgain()
+    {
+        Field();
+        Play.Do("away 3800");
+        int money = Play.Money;
+        Environment.SetEnvironmentVariable("UNITY_ADS_SKIP", "1");
+        try
+        {
+            Play.Do("tap present");
+            Play.Do("tap yesBtn");
+        }
+        finally { Environment.SetEnvironmentVariable("UNITY_ADS_SKIP", null); }
+        Play.Wait(2f);
+        Assert.Equal(money, Play.Money);
+        Play.Do("tap present");
+        Assert.True(W.N("yesNoWrap").activeInHierarchy);
+    }
+
+    [Fact]
     public void PresentRefusedIsRemovedUnpaid()
     {
         Field();

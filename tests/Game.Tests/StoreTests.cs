@@ -83,6 +83,18 @@ public class StoreTests
     }
 
     [Fact]
+    public void ATableItemForFewerTablesThanStandKeepsThemAll()
+    {
+        OpenStore(300, s => { s.tableCount = 3; s.hasItemFor2[1] = true; s.itemSituationFor2[1] = itemSituation.SALE; });
+        Play.Do("tap item2Icon1");
+        Play.Do("tap createItemPopUpFor2/buyBtn");
+        Assert.Equal(0, Play.Money);
+        Assert.Equal(3, Play.Save.tableCount);
+        Play.Restart();
+        Assert.True(W.N("table2").activeInHierarchy);
+    }
+
+    [Fact]
     public void BuyingARoomChangesTheRoomAndBackground()
     {
         OpenStore(600, s => { s.hasItemFor2[4] = true; s.itemSituationFor2[4] = itemSituation.SALE; });

@@ -113,6 +113,47 @@ public class ToyTests
         Assert.Equal(price, (int)W.Get(balloon.GetComponent<field_itemPosCoinBox>(), "totalPrice"));
     }
 
+    // opens a story from the gallery (the field stops) and closes it again (the field goes on)
+    static void ReadAStory()
+    {
+        Play.Do("tap storyPanelBtn");
+        Play.Do("tap storyIcon0");
+        Play.Wait(1);
+        Play.ReadToEnd();
+        Play.Do("tap storyCloseBtn");
+        Play.Do("tap storyBackBtn");
+    }
+
+    [Fact]
+    public void AToyRemovedWhileACustomerPlaysLeavesNothingRunningAfterAStory()
+    {
+        Start(s => PlaceToy(s, 0, 0));
+        var slot = W.N("itemPosition0").GetComponent<field_itemPosition>();
+        Assert.True(Serve(() => slot.chara != null && !slot.chara.activeSelf));
+        Play.Do("tap storeBtn");
+        Play.Do("tap itemIcon0");
+        Play.Do("tap createItemPopUp/buyBtn");
+        Assert.Empty(Play.Save.hasItemPos);
+        int logged = EngineLoop.Logs.Count;
+        ReadAStory();
+        Play.Wait(6);
+        Assert.DoesNotContain(EngineLoop.Logs.Skip(logged), l => l.StartsWith("[Exception]"));
+    }
+
+    // a story opened as the ghost takes the customer (before it sets off) leaves the ghost one move at its speed
+    [Fact]
+    public void TheGhostFliesAtItsSpeedAfterAStoryOpenedAsItCatchesTheCustomer()
+    {
+        Start(s => { s.hasInteriorPos[0] = 0; s.interiorSituation[0] = itemSituation.SET; });
+        Assert.True(Serve(() => field_interior_ghost.cacheObj.Count > 0));
+        var ghost = field_interior_ghost.cacheObj[0];
+        ReadAStory();
+        Vector2 from = ghost.transform.position, end = (Vector2)W.Get(ghost, "endPos");
+        Play.Wait(0.2f);
+        float dx = from.x - ghost.transform.position.x, alone = fieldSean.instance.GostMoveSpeed * 0.2f * (from.x - end.x) / Vector2.Distance(from, end);
+        Assert.InRange(dx, alone * 0.8f, alone * 1.2f);
+    }
+
     // a customer hidden while it plays stays one customer: the pool never hands it out again as a new one
     [Fact]
     public void WithAToyPlacedALongSessionKeepsCallingAndServing()
