@@ -37,11 +37,11 @@ public class ADManager : MonoSingleton<ADManager, ADBase>, SingletonInterface<AD
     public void OpenAd(string adName, Action<bool> callBackFun = null)
     {
         Debug.Log("ADManger OpenAd : " + adName);
-        // On the Windows player no ad is shown, and the callback runs only if VideoCallBack later
-        // receives this name.
+        // On the Windows player no ad is shown, and the callback (if any) runs only if VideoCallBack
+        // later receives this name.
         if (Application.platform == RuntimePlatform.WindowsPlayer)
         {
-            AddCallBackFun(adName, callBackFun);
+            if (callBackFun != null) AddCallBackFun(adName, callBackFun);
             return;
         }
 

@@ -116,6 +116,7 @@ public class admobManager : MonoBehaviour {
 	public void showVideo () {
 
 		if (isloadedVideo ()) {
+			ADManager.Instance.OpenAd ("showVideo", complete => { if (complete) admobEvent.Invoke (admob_type.video, admob_state.reword); });
 			return;
 		}
 		loadVideo ();

@@ -89,7 +89,7 @@ public class cm_charaController : MonoBehaviour, IPointerClickHandler
     private IEnumerator delayClick()
     {
         yield return new WaitForSeconds(1.0f);
-        if (!string.IsNullOrEmpty(info.cotents[targetIconCount].url_iOS))
+        if (!string.IsNullOrEmpty(info.cotents[targetIconCount].url_Android))
         {
             Application.OpenURL(info.cotents[targetIconCount].url_Android);
             yield return new WaitForSeconds(1.0f);

@@ -107,6 +107,7 @@ public class soundManager : MonoBehaviour {
       instance = this;
     } else if (instance != this) {
       Destroy(gameObject);
+      return;
     }
 
     setClips(soundManger_clipState.SE, "sound/SE");
@@ -174,7 +175,7 @@ public class soundManager : MonoBehaviour {
   #region BGM
 
   public void PlayBgm(string name, soundManger_clipState state) {
-    if (bgmSource.clip != null && bgmSource.clip.name == currentBgm)return;
+    if (bgmSource.clip != null && bgmSource.clip.name == name)return;
     var clip = getBgm(name, state);
     if (clip == null) return;
     if (defaultBgmName != name) StopBgmEffect();
@@ -277,6 +278,7 @@ public class soundManager : MonoBehaviour {
     bgmEffect.Stop();
     if (bgmEffect.clip != null) bgmEffect.clip.UnloadAudioData();
     bgmEffect.clip = null;
+    if (playEffectCoroutine != null) StopCoroutine(playEffectCoroutine);
     playEffectCoroutine = null;
   }
 
@@ -306,10 +308,10 @@ public class soundManager : MonoBehaviour {
     while (true) {
       for (int i = 0; i < seSources.Length; i++)
       {
-        if (!seSources[i].isPlaying)
+        if (seQueue.Count > 0 && !seSources[i].isPlaying)
         {
           seSources[i].clip = seQueue[0];
-          if(state == soundManger_clipState.SE)
+          if(getClips(soundManger_clipState.SE).getSouce(seSources[i].clip.name) == seSources[i].clip)
           StartCoroutine(delay(seSources[i].clip.length, () => { if (seSources[i].clip != null) seSources[i].clip.UnloadAudioData(); }));
           seSources[i].Play();
           seQueue.RemoveAt(0);

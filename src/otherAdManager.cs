@@ -79,11 +79,11 @@ public class otherAdManager : MonoBehaviour {
     {
         if (isShow)
         {
-            plugin.CallStatic("invisibleIconAd", activity);
+            plugin.CallStatic("visibleIconAd", activity);
         }
         else
         {
-            plugin.CallStatic("visibleIconAd", activity);
+            plugin.CallStatic("invisibleIconAd", activity);
         }
     }
 

@@ -75,6 +75,7 @@ namespace social {
                 if(!filecheck.IsCompleted) {
                     if(OnSaveScreenShot != null)
                         OnSaveScreenShot(string.Empty);
+                    Destroy(gameObject);
                     yield break;
                 }
             }
@@ -92,6 +93,7 @@ namespace social {
             if(!screenshotcheck.IsCompleted) {
                 if(OnSaveScreenShot != null)
                     OnSaveScreenShot(string.Empty);
+                Destroy(gameObject);
                 yield break;
             }
 

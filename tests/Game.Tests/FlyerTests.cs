@@ -134,11 +134,16 @@ public class FlyerTests
         Assert.NotNull(bunny);
         Assert.Equal("bunney_sample_app", bunny.transform.Find("bunneyChara/bunneyIcon").GetComponent<SpriteRenderer>().sprite.name);
         int money = Play.Money;
+        // the entry has only its Android link filled in
+        var entry = ((bunneyInfo)W.Get(bunny.GetComponent<cm_charaController>(), "info")).cotents[0];
+        string iosUrl = entry.url_iOS;
+        entry.url_iOS = "";
 
         Play.Do("tap bunneyChara");
         Play.Do("tap bunneyChara"); // its collider is off after the first tap
         Assert.Equal(money + gameManager.instance.PresentGetMoney, Play.Money);
         Play.Wait(2.5f);
+        entry.url_iOS = iosUrl;
         Assert.Equal(new[] { "http://localhost:8080/apps/sample_app/android" }, EngineLoop.OpenedUrls);
         Assert.Null(GameObject.FindWithTag("bunney"));
     }

@@ -193,6 +193,21 @@ public class MiscTests
     }
 
     [Fact]
+    public void OnTheWindowsPlayerAPanelOpensAndCloses()
+    {
+        Play.NewGameWith(s => s.hasTutorial = false);
+        System.Environment.SetEnvironmentVariable("UNITY_PLATFORM", "WindowsPlayer");
+        try
+        {
+            Play.Do("tap storeBtn"); // each panel change asks for an interstitial, with no callback
+            Assert.True(W.N("storeInner").activeInHierarchy);
+            Play.Do("tap storeBackBtn");
+            Assert.False(W.N("storeInner").activeInHierarchy);
+        }
+        finally { System.Environment.SetEnvironmentVariable("UNITY_PLATFORM", null); }
+    }
+
+    [Fact]
     public void TheTestFlightOpeningLeadsToTheLoadingScene()
     {
         TestEnv.FreshSave();

@@ -55,6 +55,20 @@ public class SettingsTests
     }
 
     [Fact]
+    public void SoundEffectsTurnedOffWhileOneWaitsPlayAgainWhenTurnedOn()
+    {
+        Play.NewGameWith(s => s.hasTutorial = false);
+        for (int i = 0; i < 5; i++) Play.Call(); // five calls within a second: the fifth sound waits for one of the four players
+        Play.Do("tap infoPanelBtn");
+        Play.Do("tap seBtn");
+        Play.Do("tap seBtn");
+        Play.Do("tap infoBackBtn");
+        Play.Wait(2);
+        Play.Call();
+        Assert.Contains(soundManager.instance.seSources, s => s.isPlaying);
+    }
+
+    [Fact]
     public void SwitchingToJapaneseChangesStoreNamesAndUiTextsAndBack()
     {
         PastTutorial();
@@ -68,6 +82,18 @@ public class SettingsTests
 
         PickNextLanguage();
         Assert.Equal("Cushion", StoreItemName());
+        Assert.Equal("Store", Label("storeBtn"));
+    }
+
+    [Fact]
+    public void ASecondLanguageManagerWakingLeavesLanguageChangesWorking()
+    {
+        PastTutorial();
+        new GameObject("ValsaraLangManager", typeof(ValsaraLangManager)); // a copy placed in a scene: it destroys itself
+        Play.Wait(0.1f);
+        PickNextLanguage();
+        Assert.Equal("おみせ", Label("storeBtn"));
+        PickNextLanguage();
         Assert.Equal("Store", Label("storeBtn"));
     }
 

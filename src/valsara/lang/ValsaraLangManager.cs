@@ -95,6 +95,7 @@ namespace Valsara.lang
 
         private void OnDestroy()
         {
+            if (m_Intc != this) return;
             autoTxtLoaders.Clear();
             autoSpriteLoaders.Clear();
             m_changer = null;

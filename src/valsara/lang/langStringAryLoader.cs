@@ -64,8 +64,11 @@ namespace Valsara.lang{
 			}
 		}
 		protected virtual void Dispose(bool disposing){
-			// This removes only this object's handler; it does not dispose the inner loaders.
+			// This removes this object's handler and disposes the inner loaders.
 			ValsaraLangManager.OnChangeLangage -= Onchange;
+			for (int i = 0; i < stringLoaders.Length; i++) {
+				stringLoaders [i].Dispose ();
+			}
 		}
 		#endregion
 	}
