@@ -116,7 +116,7 @@ public class admobManager : MonoBehaviour {
 	public void showVideo () {
 
 		if (isloadedVideo ()) {
-			ADManager.Instance.OpenAd ("showVideo", complete => { if (complete) admobEvent.Invoke (admob_type.video, admob_state.reword); });
+			ADManager.Instance.OpenAd ("videofreecoin", complete => { if (complete) admobEvent.Invoke (admob_type.video, admob_state.reword); });
 			return;
 		}
 		loadVideo ();
