@@ -72,9 +72,7 @@ public class FlyerTests
     public void SkippedFreeVideoGivesNoFlyerAndLeavesThePanelUsable()
     {
         Field();
-        Environment.SetEnvironmentVariable("UNITY_ADS_SKIP", "1");
-        try { StartFreeFlyer(); }
-        finally { Environment.SetEnvironmentVariable("UNITY_ADS_SKIP", null); }
+        Play.WithSetting("UNITY_ADS_SKIP", "1", StartFreeFlyer);
         Assert.True(Sys.freeAddCharaTime <= 0);
         Assert.True(Interactable("flyerBackBtn"));
         Assert.True(Interactable("flyerFreeBtn"));
@@ -113,13 +111,11 @@ public class FlyerTests
         Field();
         Play.Do("away 3800");
         int money = Play.Money;
-        Environment.SetEnvironmentVariable("UNITY_ADS_SKIP", "1");
-        try
+        Play.WithSetting("UNITY_ADS_SKIP", "1", () =>
         {
             Play.Do("tap present");
             Play.Do("tap yesBtn");
-        }
-        finally { Environment.SetEnvironmentVariable("UNITY_ADS_SKIP", null); }
+        });
         Play.Wait(2f);
         Assert.Equal(money, Play.Money);
         Play.Do("tap present");
@@ -145,8 +141,7 @@ public class FlyerTests
     public void PresentAndFreeFlyerWaitWhileNoVideoIsLoaded()
     {
         Field();
-        Environment.SetEnvironmentVariable("UNITY_ADS_NO_FILL", "1");
-        try
+        Play.WithSetting("UNITY_ADS_NO_FILL", "1", () =>
         {
             Play.Do("away 3800");
             Play.Do("tap present");
@@ -156,8 +151,7 @@ public class FlyerTests
             Assert.True(W.N("freeBtnLoading").activeInHierarchy);
             Assert.False(Interactable("flyerFreeBtn"));
             Play.Do("tap flyerBackBtn");
-        }
-        finally { Environment.SetEnvironmentVariable("UNITY_ADS_NO_FILL", null); }
+        });
         Play.Wait(1f);
         Play.Do("tap present");
         Assert.True(W.N("yesNoWrap").activeInHierarchy);

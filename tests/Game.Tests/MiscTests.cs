@@ -196,15 +196,13 @@ public class MiscTests
     public void OnTheWindowsPlayerAPanelOpensAndCloses()
     {
         Play.NewGameWith(s => s.hasTutorial = false);
-        System.Environment.SetEnvironmentVariable("UNITY_PLATFORM", "WindowsPlayer");
-        try
+        Play.WithSetting("UNITY_PLATFORM", "WindowsPlayer", () =>
         {
             Play.Do("tap storeBtn"); // each panel change asks for an interstitial, with no callback
             Assert.True(W.N("storeInner").activeInHierarchy);
             Play.Do("tap storeBackBtn");
             Assert.False(W.N("storeInner").activeInHierarchy);
-        }
-        finally { System.Environment.SetEnvironmentVariable("UNITY_PLATFORM", null); }
+        });
     }
 
     [Fact]

@@ -73,4 +73,12 @@ public static class Play
     {
         for (int i = 0; i < 40 && Shown("nextBtn"); i++) Do("tap nextBtn");
     }
+
+    // runs `steps` with the setting (environment variable) `name` at `value`, then clears it
+    public static void WithSetting(string name, string value, Action steps)
+    {
+        Environment.SetEnvironmentVariable(name, value);
+        try { steps(); }
+        finally { Environment.SetEnvironmentVariable(name, null); }
+    }
 }

@@ -93,16 +93,11 @@ public class ShareTests
     public void ReviewOnAnIPhoneOpensTheAppStore()
     {
         Offered(s => s.hyoukaSpecialBtn = true);
-        Environment.SetEnvironmentVariable("UNITY_PLATFORM", "IPhonePlayer");
-        try
+        Play.WithSetting("UNITY_PLATFORM", "IPhonePlayer", () =>
         {
             Play.Do("tap shereEventBtn");
             Play.Do("tap sherePopUp/shareBtn");
-        }
-        finally
-        {
-            Environment.SetEnvironmentVariable("UNITY_PLATFORM", null);
-        }
+        });
         Assert.Equal(new[] { "https://example.com/store/ios" }, EngineLoop.OpenedUrls);
     }
 
@@ -111,18 +106,13 @@ public class ShareTests
     {
         Offered(s => s.hyoukaSpecialBtn = true);
         int before = Play.Money;
-        Environment.SetEnvironmentVariable("UNITY_INTERNET", "none");
-        try
+        Play.WithSetting("UNITY_INTERNET", "none", () =>
         {
             Play.Do("tap shereEventBtn");
             Play.Do("tap sherePopUp/shareBtn");
             Play.Do("pause");
             Play.Do("resume");
-        }
-        finally
-        {
-            Environment.SetEnvironmentVariable("UNITY_INTERNET", null);
-        }
+        });
         var alert = UnityEngine.Object.FindObjectsOfType<AndroidNativeMessageAdapter>().Single();
         Assert.Equal(nekoLangs.ERRO_CANT_CONNECT.load(), alert.GetComponent<Text>().text);
         Assert.NotNull(alert.transform.Find("AlertButton"));

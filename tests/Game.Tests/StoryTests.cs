@@ -48,7 +48,7 @@ public class StoryTests
     }
 
     // opens story `id` from the gallery, reads it to its end and closes the gallery
-    static void ReadInGallery(int id)
+    public static void ReadInGallery(int id)
     {
         Play.Do("tap storyPanelBtn");
         Play.Do("tap storyIcon" + id);

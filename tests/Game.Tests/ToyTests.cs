@@ -113,17 +113,6 @@ public class ToyTests
         Assert.Equal(price, (int)W.Get(balloon.GetComponent<field_itemPosCoinBox>(), "totalPrice"));
     }
 
-    // opens a story from the gallery (the field stops) and closes it again (the field goes on)
-    static void ReadAStory()
-    {
-        Play.Do("tap storyPanelBtn");
-        Play.Do("tap storyIcon0");
-        Play.Wait(1);
-        Play.ReadToEnd();
-        Play.Do("tap storyCloseBtn");
-        Play.Do("tap storyBackBtn");
-    }
-
     [Fact]
     public void AToyRemovedWhileACustomerPlaysLeavesNothingRunningAfterAStory()
     {
@@ -135,7 +124,7 @@ public class ToyTests
         Play.Do("tap createItemPopUp/buyBtn");
         Assert.Empty(Play.Save.hasItemPos);
         int logged = EngineLoop.Logs.Count;
-        ReadAStory();
+        StoryTests.ReadInGallery(0); // the field stops while it is open
         Play.Wait(6);
         Assert.DoesNotContain(EngineLoop.Logs.Skip(logged), l => l.StartsWith("[Exception]"));
     }
@@ -147,7 +136,7 @@ public class ToyTests
         Start(s => { s.hasInteriorPos[0] = 0; s.interiorSituation[0] = itemSituation.SET; });
         Assert.True(Serve(() => field_interior_ghost.cacheObj.Count > 0));
         var ghost = field_interior_ghost.cacheObj[0];
-        ReadAStory();
+        StoryTests.ReadInGallery(0); // the field stops while it is open
         Vector2 from = ghost.transform.position, end = (Vector2)W.Get(ghost, "endPos");
         Play.Wait(0.2f);
         float dx = from.x - ghost.transform.position.x, alone = fieldSean.instance.GostMoveSpeed * 0.2f * (from.x - end.x) / Vector2.Distance(from, end);
