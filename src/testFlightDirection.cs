@@ -48,7 +48,7 @@ public class testFlightDirection : MonoBehaviour {
         SceneManager.LoadSceneAsync("loading");
     }
 
-    private void OnSceneLoaded(Scene before,LoadSceneMode mode) {
+    private void OnSceneLoaded(Scene scene,LoadSceneMode mode) {
         //Frameworkが起動した場合
         if(SceneManager.GetActiveScene().name == "fieldSean") {
             //フレームに入ったら、パラメータを尋常にいじる
