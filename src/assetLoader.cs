@@ -21,9 +21,9 @@ public class assetLoader : MonoBehaviour {
     }
 
     //初期化開始判定
-    private bool startIint = false;
+    private bool startInit = false;
     //初期化終了判定
-    private bool endIint = false;
+    private bool endInit = false;
 
     private void Awake(){
         if(instance == null){
@@ -45,14 +45,14 @@ public class assetLoader : MonoBehaviour {
     /// </summary>
     public IEnumerator Initialize(){
         //初期化が終わっているなら何もせず終了
-        if(endIint) {
+        if(endInit) {
             Debug.Log("すでにアセットローダーは使用可能です。");
             yield break;
         }
 
         Debug.Log("アセットローダーを開始します");
         //初期化開始
-        startIint = true;
+        startInit = true;
         // アセットバンドルのURLを設定
         this.InitializeSourceURL();
         // マニフェストを初期化
@@ -64,7 +64,7 @@ public class assetLoader : MonoBehaviour {
         }
         Debug.Log("アセットローダーの初期化が完了しました");
         //初期化終了
-        endIint = true;
+        endInit = true;
     }
 
 
@@ -81,11 +81,11 @@ public class assetLoader : MonoBehaviour {
         }
 
         //初期化が終わってないのに使おうとしてるなら、初期化処理開始
-        if(!startIint && !endIint) {
+        if(!startInit && !endInit) {
             yield return StartCoroutine(Initialize());
         }
         //初期化中なら終わるまで待つ
-        while(!endIint) {
+        while(!endInit) {
             yield return null;
         }
 
@@ -119,11 +119,11 @@ public class assetLoader : MonoBehaviour {
         }
 
         //初期化が終わってないのに使おうとしてるなら、初期化処理開始
-        if(!startIint && !endIint) {
+        if(!startInit && !endInit) {
             yield return StartCoroutine(Initialize());
         }
         //初期化中なら終わるまで待つ
-        while(!endIint) {
+        while(!endInit) {
             yield return null;
         }
 
