@@ -39,7 +39,7 @@ public static class saveMsgPack
 		byte[] ivData = UTF8Encoding.UTF8.GetBytes(iv);
 
 
-		string path = createPass(typeof(T).Name);
+		string path = createPath(typeof(T).Name);
 		// ファイルを開く
 		using (FileStream fs = new FileStream(path, FileMode.Create, FileAccess.Write))
 		using (BinaryWriter w = new BinaryWriter(fs))
@@ -57,7 +57,7 @@ public static class saveMsgPack
 	{
 		byte[] ivData = null;
 		byte[] enc = null;
-		string path = createPass(typeof(T).Name);
+		string path = createPath(typeof(T).Name);
 		// ファイルを開く
 		using (FileStream fs = new FileStream(path, FileMode.Open, FileAccess.Read))
 		using (BinaryReader r = new BinaryReader(fs))
@@ -86,10 +86,10 @@ public static class saveMsgPack
 		{ // ファイルがあるか判定
 			return;
 		}
-		File.Delete(createPass(typeof(T).Name)); // ファイル削除
+		File.Delete(createPath(typeof(T).Name)); // ファイル削除
 	}
 
-	public static string createPass(string className)
+	public static string createPath(string className)
 	{
 		return (SavePath + className + "_gameData.bytes");
 	}
@@ -99,7 +99,7 @@ public static class saveMsgPack
 
 	public static bool hasFile<T>()
 	{ // ファイルがあるか判定
-		return File.Exists(createPass(typeof(T).Name));
+		return File.Exists(createPath(typeof(T).Name));
 	}
 
 
