@@ -72,7 +72,7 @@ public static class FieldScene
         var cam = LoadingScene.Camera("Main Camera");
         cam.backgroundColor = new Color(0.9f, 0.85f, 0.75f, 1f);
 
-        var admob = W.Obj("admobManager", null, typeof(admobManager), typeof(adsManager));
+        W.Obj("admobManager", null, typeof(admobManager), typeof(adsManager));
         var sound = W.Obj("soundManager", null, typeof(soundManager)).GetComponent<soundManager>();
         sound.Mixer = new AudioMixer("soundMixer", "all", "all_off", "bgm_off", "bgm2_on");
         sound.snapShot = new[] { sound.Mixer.FindSnapshot("all"), sound.Mixer.FindSnapshot("all_off"), sound.Mixer.FindSnapshot("bgm_off"), sound.Mixer.FindSnapshot("bgm2_on") };
@@ -257,7 +257,7 @@ public static class FieldScene
         W.Set(p, "itemPosManager", manager);
         W.Set(p, "enablePos", enable);
         W.Set(p, "enablePosArrow", arrow);
-        W.Set(p, "coinBoxBalloon", Balloon(n + "_balloon", go.transform, (Vector3)(pos + new Vector2(0f, 1.5f)), coinBox));
+        W.Set(p, "coinBoxBalloon", Balloon(n + "_balloon", go.transform, pos + new Vector2(0f, 1.5f), coinBox));
         p.finishTransitPos = new[] { Point(n + "_exit0", go.transform, new Vector2(pos.x, 2f)), Point(n + "_exit1", go.transform, new Vector2(-24f, 2f)) };
         return p;
     }
