@@ -131,7 +131,7 @@ public class dataManager : MonoBehaviour{
 								count = saveObj.hasChara.Count-1;
 								break;
 							}
-							saveObj.levelGoalCount[(int)levelState.param[i].goal] = count;;
+							saveObj.levelGoalCount[(int)levelState.param[i].goal] = count;
 							saveObj.levelAryIndex[(int)levelState.param[i].goal] = i;
 						}
 					}
