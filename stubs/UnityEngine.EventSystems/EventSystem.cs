@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.EventSystems.UIBehaviour and EventSystem (with the contract's static Tap).
+// Stand-in for UnityEngine.EventSystems.UIBehaviour and EventSystem (with a static Tap, the taps the player sends).
 namespace UnityEngine.EventSystems
 {
     public abstract class UIBehaviour : MonoBehaviour
