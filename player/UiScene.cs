@@ -1,6 +1,6 @@
 // Stands in for the UI half of the Unity scene "fieldSean": builds the Canvas, its panels and popups in code and sets their serialized fields.
 //
-// For FieldScene: wire the managers' UI fields with W.N(name) of these objects:
+// FieldScene wires the managers' UI fields to these objects by W.N(name):
 //   gameManager: moneyUI = "hasMoney", howGetMoney = "howGetMoney", buyCoinPanel = "buyCoinPanel", storyPanel = "storyPanel",
 //     sherePopUp = "sherePopUp", shereEventBtn = "shereEventBtn", shereEventTxt = "shereEventTxt", flyerBtn = "flyerBtn",
 //     animateMenuPanels = "animateMenuPanels", shareWrap = "shareWrap", eventSystem = "EventSystem" (a root made here).
