@@ -27,9 +27,9 @@ namespace Valsara.lang
             {
                 if (m_Intc == null)
                 {
-                    var rootAsobu = new GameObject("ValsaraLangManager", typeof(ValsaraLangManager)
+                    var rootObj = new GameObject("ValsaraLangManager", typeof(ValsaraLangManager)
                                                                         , typeof(languageLoader));
-                    m_Intc = rootAsobu.GetComponent<ValsaraLangManager>();
+                    m_Intc = rootObj.GetComponent<ValsaraLangManager>();
                 }
                 return m_Intc;
             }

@@ -35,7 +35,7 @@ namespace Valsara.lang
 
         private void changeLanguage(int allLangIdx)
         {
-            languageIdx = allLangIdx == -1 ? allLangIdx: allLangIdx;
+            languageIdx = allLangIdx;
 
             // An index of -1 means follow the device language; otherwise the index picks from
             // ValsaraLangManager.allLangs.
