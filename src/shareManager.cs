@@ -19,15 +19,15 @@ public class shareManager : MonoBehaviour
 	private List<shareDifferentContents> _shareDifferentContents = new List<shareDifferentContents>();
 	private System.Text.StringBuilder sb = new System.Text.StringBuilder();
 
-    readonly Dictionary<int, string> SHARE_TXT_OVER_SEA = new Dictionary<int, string>()
+    readonly Dictionary<SystemLanguage, string> SHARE_TXT_OVER_SEA = new Dictionary<SystemLanguage, string>()
     { 
-        {10,"Purrfect Spirits\n#PurrfectSpirits #cat\n"},
-        {23,"고양이가 귀여운 나는 유령\n#고양이가귀여운나는유령 #고양이\n"},
-        {36,"ก๊วนผีกับแมวเหมียว\n#ก๊วนผีกับแมวเหมียวs #แมว\n"},
-        {40,"猫咪很可爱 可是我是幽灵\n#猫咪很可爱可是我是幽灵 #猫\n"},
-        {41,"猫咪很可爱　可是我是幽灵\n#猫咪很可爱可是我是幽灵 #猫\n"},
-        {30,"Пушистые Призраки\n#ПушистыеПризраки #кот\n"},
-        {34,"Entre fantasmas y gatitos\n#Entrefantasmasygatitos #gatitos\n"}
+        {SystemLanguage.English,"Purrfect Spirits\n#PurrfectSpirits #cat\n"},
+        {SystemLanguage.Korean,"고양이가 귀여운 나는 유령\n#고양이가귀여운나는유령 #고양이\n"},
+        {SystemLanguage.Thai,"ก๊วนผีกับแมวเหมียว\n#ก๊วนผีกับแมวเหมียวs #แมว\n"},
+        {SystemLanguage.ChineseSimplified,"猫咪很可爱 可是我是幽灵\n#猫咪很可爱可是我是幽灵 #猫\n"},
+        {SystemLanguage.ChineseTraditional,"猫咪很可爱　可是我是幽灵\n#猫咪很可爱可是我是幽灵 #猫\n"},
+        {SystemLanguage.Russian,"Пушистые Призраки\n#ПушистыеПризраки #кот\n"},
+        {SystemLanguage.Spanish,"Entre fantasmas y gatitos\n#Entrefantasmasygatitos #gatitos\n"}
 
     };
 
@@ -96,13 +96,13 @@ public class shareManager : MonoBehaviour
 
             if (ValsaraLangManager.language != SystemLanguage.Japanese)
 			{
-                if (SHARE_TXT_OVER_SEA.ContainsKey((int)ValsaraLangManager.language))
+                if (SHARE_TXT_OVER_SEA.ContainsKey(ValsaraLangManager.language))
                 {
-                    sb.Append(SHARE_TXT_OVER_SEA[(int)ValsaraLangManager.language]);
+                    sb.Append(SHARE_TXT_OVER_SEA[ValsaraLangManager.language]);
                 }
                 else
                 {
-                    sb.Append(SHARE_TXT_OVER_SEA[(int)SystemLanguage.English]);
+                    sb.Append(SHARE_TXT_OVER_SEA[SystemLanguage.English]);
                 }
 
                 if(gameManager.instance.socialInfoMation != null)
@@ -126,7 +126,7 @@ public class shareManager : MonoBehaviour
 
         NPBinding.Sharing.ShowView(_sharesheet ,(eShareResult _result) => 
 		{
-			social.Success success = new social.Success(0);
+			social.Success success = new social.Success((int)social.SuccessType.GLOBAL_POST_SUCCESSS);
 			social.Result result = new social.Result(success);
 			if(callback != null){
 				callback(result);
@@ -164,13 +164,13 @@ public class shareManager : MonoBehaviour
 
         if (ValsaraLangManager.language != SystemLanguage.Japanese)
         {
-            if (SHARE_TXT_OVER_SEA.ContainsKey((int)ValsaraLangManager.language))
+            if (SHARE_TXT_OVER_SEA.ContainsKey(ValsaraLangManager.language))
             {
-                sb.Append(SHARE_TXT_OVER_SEA[(int)ValsaraLangManager.language]);
+                sb.Append(SHARE_TXT_OVER_SEA[ValsaraLangManager.language]);
             }
             else
             {
-                sb.Append(SHARE_TXT_OVER_SEA[(int)SystemLanguage.English]);
+                sb.Append(SHARE_TXT_OVER_SEA[SystemLanguage.English]);
             }
 
             if(gameManager.instance.socialInfoMation != null)
@@ -196,7 +196,7 @@ public class shareManager : MonoBehaviour
 
         NPBinding.Sharing.ShowView(_sharesheet ,(eShareResult _result) => 
             {
-                social.Success success = new social.Success(0);
+                social.Success success = new social.Success((int)social.SuccessType.GLOBAL_POST_SUCCESSS);
                 social.Result result = new social.Result(success);
                 if(callback != null){
                     callback(result);

@@ -136,7 +136,7 @@ namespace social {
             if(_PostCallback == null)
                 return;
 
-            Success s = new Success(0);
+            Success s = new Success((int)SuccessType.GLOBAL_POST_SUCCESSS);
             Result result = new Result(s);
 
             _PostCallback(result);

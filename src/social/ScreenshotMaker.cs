@@ -18,9 +18,8 @@ namespace social {
         public event Action<Texture2D> OnScreenshotTextureReady = delegate { };
 
         public static ScreenshotMaker Create() {
-            GameObject _o = new GameObject("ScreenshotMaker");
-            ScreenshotMaker _c = _o.AddComponent<ScreenshotMaker>();
-            return _c;
+            GameObject obj = new GameObject("ScreenshotMaker");
+            return obj.AddComponent<ScreenshotMaker>();
         }
 
         void Awake() {
