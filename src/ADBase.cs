@@ -7,10 +7,10 @@ using System.Reflection;
 public static class SingletonInterfaceExtend
 {
     public static void AssemblyCreate<T, V>(this T single, string tag,ref V mInterface) where T : SingletonInterface<T> {
-        Assembly o = Assembly.GetExecutingAssembly();
+        Assembly assembly = Assembly.GetExecutingAssembly();
         // For tag "AD" this looks up "Wb.ADAndroid" in the executing assembly; CreateInstance
         // returns null when no such type exists, so mInterface can end up null.
-        mInterface = (V)o.CreateInstance("Wb." +tag + "Android");
+        mInterface = (V)assembly.CreateInstance("Wb." +tag + "Android");
     }
 }
 

@@ -11,7 +11,6 @@ public class ADManager : MonoSingleton<ADManager, ADBase>, SingletonInterface<AD
 {
     public void init()
     {
-        var adInterface = mInterface;
     }
 
     /// <summary>
@@ -86,13 +85,13 @@ public class ADManager : MonoSingleton<ADManager, ADBase>, SingletonInterface<AD
         string key = strList[0];
         // "coin#false" gives key "coin" and false; a missing '#' or a word other than true or
         // false throws here.
-        bool b = Convert.ToBoolean(strList[1]);
+        bool complete = Convert.ToBoolean(strList[1]);
 
         if(!callFunDt.ContainsKey(key))
         {
            return;
         }
-        callFunDt[key](b);
+        callFunDt[key](complete);
         // The entry is cleared and removed, so each stored callback fires once and a repeated
         // result for the same name is ignored.
         callFunDt[key] = null;

@@ -31,7 +31,7 @@ public class otherAdManager : MonoBehaviour {
         }
         //位置計算
         gameFeatIconStartX = Screen.width - gameFeatIconSizeXY - gameFeatMarginRight;
-        gameFeatInt();
+        gameFeatInit();
         plugin.CallStatic("setIconAd",
                           activity,
                           gameFeatIconSizeXY,
@@ -61,11 +61,11 @@ public class otherAdManager : MonoBehaviour {
         }
         else
         {
-            gameFeatInt();
+            gameFeatInit();
         }
     }
 
-    void gameFeatInt()
+    void gameFeatInit()
     {
         unityPlayer = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
         activity = unityPlayer.GetStatic<AndroidJavaObject>("currentActivity");
