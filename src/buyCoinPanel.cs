@@ -172,10 +172,10 @@ public class buyCoinPanel : menuPanel
             return -1;
         }
 
-        int v = itemNameCombertToMyKey(itemName);
-        if(v >= 0)
+        int key = itemNameCombertToMyKey(itemName);
+        if(key >= 0)
         {
-            return MyCoin[v];
+            return MyCoin[key];
         }
 
         Debug.LogError("gameManager.instance.BuyItemsIAP内にitemNameに合うものが無いよ");
