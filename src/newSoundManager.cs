@@ -116,13 +116,13 @@ public class soundManager : MonoBehaviour {
     setClips(soundManger_clipState.BGM_PRELOAD, "sound/BGM_preload");
 
     if (PlayerPrefs.HasKey(bgmPrfx)) {
-      onBgm = (PlayerPrefs.GetInt(bgmPrfx) == 1) ? true : false;
+      onBgm = PlayerPrefs.GetInt(bgmPrfx) == 1;
     } else {
       onBgm = true;
     }
 
     if (PlayerPrefs.HasKey(sePrfx)) {
-      onSe = (PlayerPrefs.GetInt(sePrfx) == 1) ? true : false;
+      onSe = PlayerPrefs.GetInt(sePrfx) == 1;
     } else {
       onSe = true;
     }
