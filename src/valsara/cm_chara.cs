@@ -139,8 +139,8 @@ namespace valsara {
         IEnumerator _outOfScreenDestroyChara() {
             #region 画面外に出たら判定
             float screenOutRange = 0.4f;
-            float _x = 0 - screenOutRange;
-            float _x2 = 1 + screenOutRange;
+            float minViewport = 0 - screenOutRange;
+            float maxViewport = 1 + screenOutRange;
             Vector3 viewportPoint = default;
 
             while (true) {
@@ -148,8 +148,8 @@ namespace valsara {
                 viewportPoint = Camera.main.WorldToViewportPoint(transform.position);
                 viewportPoint.z = transform.position.z;
                 if (
-                    viewportPoint.x <= _x || viewportPoint.x >= _x2
-                    || viewportPoint.y <= _x || viewportPoint.y >= _x2
+                    viewportPoint.x <= minViewport || viewportPoint.x >= maxViewport
+                    || viewportPoint.y <= minViewport || viewportPoint.y >= maxViewport
                 ) {
                     gameManager.instance.addNowAddressLoadCount();
                     finishMoveEvent.Invoke();
