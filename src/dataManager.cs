@@ -98,7 +98,7 @@ public class dataManager : MonoBehaviour{
 		}
 		PlayerPrefs.SetString(versionNamePrfx,Application.version);
 		if(isNewVersion){
-			valsara.updateManager.instantiate.update_firstFixed();
+			valsara.updateManager.instance.update_firstFixed();
 		}
 
 		StartCoroutine(autoSave());

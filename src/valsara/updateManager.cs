@@ -4,16 +4,16 @@ namespace valsara {
     using common;
 
     public class updateManager : MonoBehaviour {
-        static updateManager _instantiate;
-        public static updateManager instantiate {
+        static updateManager _instance;
+        public static updateManager instance {
             get {
-                if (_instantiate == null) {
+                if (_instance == null) {
                     GameObject go = new GameObject("updateManager");
                     DontDestroyOnLoad(go);
                     go.AddComponent<updateManager>();
-                    _instantiate = go.GetComponent<updateManager>();
+                    _instance = go.GetComponent<updateManager>();
                 }
-                return _instantiate;
+                return _instance;
             }
         }
 
