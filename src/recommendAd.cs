@@ -10,7 +10,7 @@ public class recommendAd : MonoBehaviour
     [SerializeField]
     private Animator anim;
 
-    private readonly int active = Animator.StringToHash("active");
+    private readonly int activeHash = Animator.StringToHash("active");
     private bool isClick;
 
     private void Awake()
@@ -21,7 +21,7 @@ public class recommendAd : MonoBehaviour
     public void setAdActive(bool active)
     {//アクティブ状態を切り替える
         isClick = false;
-        anim.SetBool(this.active, active);
+        anim.SetBool(activeHash, active);
     }
 
     private void clickBtn()
@@ -29,7 +29,7 @@ public class recommendAd : MonoBehaviour
         if (isClick) return;//すでに押されているなら早期リターン
 
         isClick = true;//押された判定
-        anim.SetBool(active, false);//アニメーション遷移
+        anim.SetBool(activeHash, false);//アニメーション遷移
 
         admobManager.instance.loadInterstitialJustShow();//インタースティシャル広告を表示
 
