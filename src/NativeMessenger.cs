@@ -24,9 +24,7 @@ public class NativeMessenger{
 	}
 
 	private static NativeMessageAdapter factory(){
-		NativeMessageAdapter adapter = null;
-			GameObject go = new GameObject( NativeMessageAdapter.OBJECT_NAME + "_" + counter++ );
-			adapter = go.AddComponent< AndroidNativeMessageAdapter >();
-		return adapter;
+		GameObject go = new GameObject( NativeMessageAdapter.OBJECT_NAME + "_" + counter++ );
+		return go.AddComponent< AndroidNativeMessageAdapter >();
 	}
 }
