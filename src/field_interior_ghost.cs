@@ -55,7 +55,7 @@ public class field_interior_ghost : MonoBehaviour
       }
     }
 
-    var fieldObj = Resources.Load<GameObject>($"{dataManager.resoucePath[11]}/prefab/ghost");
+    var fieldObj = Resources.Load<GameObject>($"{dataManager.resoucePath[(int)contentsType.interior]}/prefab/ghost");
     var generatedObj = Instantiate(fieldObj);
 
     var component = generatedObj.GetComponent<field_interior_ghost>();
