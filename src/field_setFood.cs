@@ -111,8 +111,7 @@ public class field_setFood : MonoBehaviour {
         }
         // 앉은 상태의 캐릭터 먹이 먹을 꺼 먼저 시킴
         if (gameManager.instance.closeToOpenSeconds > fieldSean.instance.EatTime) {
-            int gap = Mathf.FloorToInt(gameManager.instance.closeToOpenSeconds / fieldSean.instance.EatTime);
-            int _eatCount = gap;
+            int _eatCount = Mathf.FloorToInt(gameManager.instance.closeToOpenSeconds / fieldSean.instance.EatTime);
             for (int i = 0; i < dataManager.instance.saveObj.tableCount; i++) {
                 _eatCount -= table[i].destroyIfHasCharaCharaAndEatFood(_eatCount);
                 if (_eatCount <= 0) {
