@@ -99,10 +99,10 @@ public class chara : paraparaAnime {
                     targetPosPool.RemoveAt(0);
                 }
             }
-            float c = Mathf.Atan2 (targetPos.y - tfm.position.y, targetPos.x - tfm.position.x);
+            float angle = Mathf.Atan2 (targetPos.y - tfm.position.y, targetPos.x - tfm.position.x);
             movePos = tfm.position;
-            movePos.x += 1.1f * Time.deltaTime * Mathf.Cos (c);
-            movePos.y += 1.1f * Time.deltaTime * Mathf.Sin (c);
+            movePos.x += 1.1f * Time.deltaTime * Mathf.Cos (angle);
+            movePos.y += 1.1f * Time.deltaTime * Mathf.Sin (angle);
             movePos.z = tfm.position.y * 0.02f;
             tfm.position = movePos;
         }
@@ -288,14 +288,14 @@ public class chara : paraparaAnime {
     }
     private IEnumerator _outOfScreenDestroyChara()
     {
-        float a = 0.25f;
-        float b = -a;
-        float c = 1f + a;
+        float margin = 0.25f;
+        float minView = -margin;
+        float maxView = 1f + margin;
         WaitForSeconds delaySecond = new WaitForSeconds (2f);
         while (true) {
             var view = Camera.main.WorldToViewportPoint (tfm.position);
             view.z = tfm.position.z;
-            if (view.x > b && view.x < c && view.y > b && view.y < c) {
+            if (view.x > minView && view.x < maxView && view.y > minView && view.y < maxView) {
                 yield return null;
             } else {
                 destroyChara ();

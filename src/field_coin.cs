@@ -58,8 +58,8 @@ public class field_coin : MonoBehaviour {
             isMove = false;
         }
 
-        float c = Mathf.Atan2 (obj.y - transform.position.y, obj.x - transform.position.x);
-        transform.Translate(Time.deltaTime * 35.0f * Mathf.Cos (c), Time.deltaTime * 35.0f * Mathf.Sin (c), 0.0f);
+        float angle = Mathf.Atan2 (obj.y - transform.position.y, obj.x - transform.position.x);
+        transform.Translate(Time.deltaTime * 35.0f * Mathf.Cos (angle), Time.deltaTime * 35.0f * Mathf.Sin (angle), 0.0f);
     }
 
     private Vector3 objectToRectPosition(Vector3 WorldObject)
