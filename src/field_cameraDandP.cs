@@ -16,9 +16,9 @@ public class field_cameraDandP : pichAndDragAndTap {
     protected override void Awake()
     {
         maxZoomLimit.Add (maxZoom);
-        float[] a = new float[4];
-        moveArea.CopyTo (a, 0);
-        moveList ml = new moveList (a);
+        float[] area = new float[4];
+        moveArea.CopyTo (area, 0);
+        moveList ml = new moveList (area);
         moveAreaLimit.Add (ml);
 
         moveAndMaxZoom (dataManager.instance.saveObj.moveAndZoom);

@@ -65,15 +65,15 @@ public class field_coinBox : MonoBehaviour, IPointerClickHandler {
     //コイン出現
     //myPos 生成コインの種類を選ぶ、引数なければ１
     public void setAndShowCoins(int price, int myPos = 1){
-        int[] i = combertPriceToCoin (price);
+        int[] counts = combertPriceToCoin (price);
         totalPrice += price;
         dataManager.instance.saveObj.money += price;
-               for (int j = 0; j < i.Length; j++) {
-            if (i [j] == 0) {
+               for (int j = 0; j < counts.Length; j++) {
+            if (counts [j] == 0) {
                 continue;
             }
 
-            for (int k = 0; k < i[j]; k++) {
+            for (int k = 0; k < counts[j]; k++) {
                 GameObject o = coinPool.GetInstance ();
                 o.transform.position = randomPos (myPos);
                 o.GetComponent< SpriteRenderer > ().sprite = coinSprite [j];
