@@ -119,13 +119,13 @@ public class pichAndDragAndTap : MonoBehaviour {
     }
 
     private void fixLimitAreaScale() {
-        float vax = maxZoom - cam.orthographicSize;
-        float vay = viewPortX - cam.orthographicSize * viewPortAddX;
+        float addY = maxZoom - cam.orthographicSize;
+        float addX = viewPortX - cam.orthographicSize * viewPortAddX;
 
-        moveArea[0] = defaultLimitPosition[0] + vax;
-        moveArea[1] = defaultLimitPosition[1] + vay;
-        moveArea[2] = defaultLimitPosition[2] - vax;
-        moveArea[3] = defaultLimitPosition[3] - vay;
+        moveArea[0] = defaultLimitPosition[0] + addY;
+        moveArea[1] = defaultLimitPosition[1] + addX;
+        moveArea[2] = defaultLimitPosition[2] - addY;
+        moveArea[3] = defaultLimitPosition[3] - addX;
     }
 
     /// <summary>
