@@ -335,9 +335,9 @@ public class fieldSean : MonoBehaviour
         nowCharaCount++;
         if(charaIDKey == -1)
         {
-            chooseCharaID chara = chooseNewCharaID();
-            charaIDKey = chara.charaID;
-            isNewChara = chara.isNew;
+            chooseCharaID chosen = chooseNewCharaID();
+            charaIDKey = chosen.charaID;
+            isNewChara = chosen.isNew;
         }
         GameObject newChara = charaPool.GetInstance();
         newChara.transform.position = pos;
@@ -453,7 +453,7 @@ public class fieldSean : MonoBehaviour
     }
     public int getNewCharaID()
     {
-        int chara = 0;
+        int charaID = 0;
         if (dataManager.instance.saveObj.setPositionCanDoCharaID.Count > 1)
         {
             int preferences = 0;
@@ -467,15 +467,15 @@ public class fieldSean : MonoBehaviour
                 }
                 else if (preferences < 39 || (dataManager.instance.systemSaveObj.freeAddCharaTime < 4 && neverShowReacharaFlyer) || (dataManager.instance.systemSaveObj.buyAddCharaTime < 4 && neverShowReacharaFlyer))
                 {
-                    chara = charaIDAlgorithmCore();
+                    charaID = charaIDAlgorithmCore();
                     neverShowReacharaFlyer = false;
                 }
-                if(chara == 0 && charaIDAlgorithmCore_nowHasChara.Count > 1)
+                if(charaID == 0 && charaIDAlgorithmCore_nowHasChara.Count > 1)
                 {
                     int tmpRnd = Random.Range(0, 43);
                     if(10 > tmpRnd)
                     {
-                        chara = charaIDAlgorithmCore_nowHasChara[Random.Range(0, charaIDAlgorithmCore_nowHasChara.Count)];
+                        charaID = charaIDAlgorithmCore_nowHasChara[Random.Range(0, charaIDAlgorithmCore_nowHasChara.Count)];
                     }
                 }
             }
@@ -484,11 +484,11 @@ public class fieldSean : MonoBehaviour
                 int tmpRnd = Random.Range(0, 43);
                 if (10 > tmpRnd)
                 {
-                    chara = charaIDAlgorithmCore_nowHasChara[Random.Range(0, charaIDAlgorithmCore_nowHasChara.Count)];
+                    charaID = charaIDAlgorithmCore_nowHasChara[Random.Range(0, charaIDAlgorithmCore_nowHasChara.Count)];
                 }
             }
         }
-        return chara;
+        return charaID;
     }
 
     int choseRandomCountForChara()
@@ -559,10 +559,10 @@ public class fieldSean : MonoBehaviour
             basePos.x = Mathf.Clamp(rndPos.x, edgeColPos[3], edgeColPos[1]);
             basePos.y = Mathf.Clamp(rndPos.y, edgeColPos[2], edgeColPos[0]);
         }
-        chooseCharaID chara = chooseNewCharaID();
-        chara outChara = setChara((pos == null) ? basePos : pos.Value, chara.charaID, chara.isNew);
+        chooseCharaID chosen = chooseNewCharaID();
+        chara outChara = setChara((pos == null) ? basePos : pos.Value, chosen.charaID, chosen.isNew);
         outChara.autoMove();
-        return chara;
+        return chosen;
     }
 
     public bool isCharaMax()
