@@ -149,8 +149,8 @@ public class field_table : MonoBehaviour {
                 continue;
             }
             // 밥 있으면 진입 O
-            bool isTrue = ((i == 0 && eatPos[1].chara == null) || (i == 1 && eatPos[0].chara == null));
-            eatPos[i].destroyCharaAndEatFood(true, isTrue);
+            bool showEmpty = ((i == 0 && eatPos[1].chara == null) || (i == 1 && eatPos[0].chara == null));
+            eatPos[i].destroyCharaAndEatFood(true, showEmpty);
             eatPosComplete[i] = true;
             destroyCount++;
         }
@@ -171,8 +171,8 @@ public class field_table : MonoBehaviour {
             if (eatPos[i].chara == null) {
                 continue;
             }
-            bool isTrue = ((i == 0 && eatPos[1].chara == null) || (i == 1 && eatPos[0].chara == null));
-            eatPos[i].destroyCharaAndEatFood(false, isTrue);
+            bool showEmpty = ((i == 0 && eatPos[1].chara == null) || (i == 1 && eatPos[0].chara == null));
+            eatPos[i].destroyCharaAndEatFood(false, showEmpty);
             eatPosComplete[i] = true;
             destroyCount++;
         }
