@@ -82,7 +82,7 @@ public class tutorialControler : MonoBehaviour
                 {
                     dataManager.instance.saveObj.finishFirstStory = true;
                     //リソースのパスを設定する
-                    sb.Append(dataManager.resoucePath[12]);
+                    sb.Append(dataManager.resoucePath[(int)contentsType.other]);
                     sb.Append("/");
                     sb.Append(resouceChidePath);
                     resoucePath = sb.ToString();
