@@ -30,17 +30,17 @@ public class createItemPopUpFor2 : popUpContents {
 
     private void clickBuyBtn(){
 
-        if(dataManager.instance.itemStateFor2.param[itemID].type != 2){
+        if(dataManager.instance.itemStateFor2.param[itemID].type != (int)item2Type.ROOM){
             //ボタンが購入系
             if( dataManager.instance.saveObj.itemSituationFor2[itemID] == itemSituation.SALE  && dataManager.instance.itemStateFor2.param[itemID].price <= gameManager.instance.money){
                 //はじめて買う時
-                if(dataManager.instance.itemStateFor2.param[itemID].type == 1 && dataManager.instance.itemStateFor2.param[itemID].count > dataManager.instance.saveObj.tableCount+1){
+                if(dataManager.instance.itemStateFor2.param[itemID].type == (int)item2Type.TABLE && dataManager.instance.itemStateFor2.param[itemID].count > dataManager.instance.saveObj.tableCount+1){
                     yesNobox.instance.setText(nekoLangs.ITEM_POP2_CANT_BUY_THIS_TABLE.load(),nekoLangs.COMMON_CLOSE.load(),null);
                     yesNobox.instance.setActive(true);
                     return;
                 }else{
                     dataManager.instance.saveObj.itemSituationFor2[itemID] = itemSituation.DISABLE;
-                    changeBtnState(3);
+                    changeBtnState((int)itemSituation.DISABLE);
                     buyBtn.interactable = false;
                     gameManager.instance.addAndShowMoney(-dataManager.instance.itemStateFor2.param[itemID].price,false);
                     closePopUp ();
@@ -91,7 +91,7 @@ public class createItemPopUpFor2 : popUpContents {
                     ? itemSituation.SALE :
                     dataManager.instance.saveObj.itemSituationFor2[itemID];
 
-        if(dataManager.instance.itemStateFor2.param[itemID].type != 2){
+        if(dataManager.instance.itemStateFor2.param[itemID].type != (int)item2Type.ROOM){
             changeBtnState((int)mySituation);
             buyBtn.interactable = mySituation == itemSituation.SALE;
         }else{
