@@ -32,7 +32,7 @@ public class graphicCast_tapScaleUp : MonoBehaviour {
         rect.sizeDelta = sizeDelta;
         rect.pivot = pivot;
 
-        var graphicCast = tmp.AddComponent<UnityEngine.UI.GraphicCast>() as UnityEngine.UI.GraphicCast;
+        var graphicCast = tmp.AddComponent<UnityEngine.UI.GraphicCast>();
         button.targetGraphic = graphicCast;
     }
 }
