@@ -292,8 +292,7 @@ public class levelUpPanel : menuPanel
         //または、プレイヤーレベルが既に到達している場合も0件
         if (nowCount >= goalCount || dataManager.instance.levelState.param[index].level <= dataManager.instance.saveObj.nowLevel)
         {
-            int zero = 0;
-            txt = zero.ToString();
+            txt = 0.ToString();
             //アニメーション中はスルー。この直下のアニメーションを優先する
             if (!isAnime)
             {
