@@ -446,12 +446,12 @@ public class commentManager : MonoBehaviour
         {
             if(comment_maltiple.sheets[idx_pram].list[i].id == idx)
             {
-                for(var hoge = 0; hoge < comment_maltiple.sheets[idx_pram].list[i].comment.Length; hoge++) {
-                    if(string.IsNullOrEmpty(comment_maltiple.sheets[idx_pram].list[i].comment[hoge]))
+                for(var contentIdx = 0; contentIdx < comment_maltiple.sheets[idx_pram].list[i].comment.Length; contentIdx++) {
+                    if(string.IsNullOrEmpty(comment_maltiple.sheets[idx_pram].list[i].comment[contentIdx]))
                     {
                         return;
                     }
-                    _showComment_maltiple(idx_pram, i, hoge);
+                    _showComment_maltiple(idx_pram, i, contentIdx);
                 }
                 return;
             }
@@ -583,10 +583,10 @@ public class commentManager : MonoBehaviour
                  }
             }
 
-            var hoge = Random.Range(0, _showCommentIdx.Count);
+            var randomIdx = Random.Range(0, _showCommentIdx.Count);
             if(_showCommentIdx.Count > 0)
             {
-                idx = _showCommentIdx[hoge];
+                idx = _showCommentIdx[randomIdx];
             }else{
                 return;
             }
