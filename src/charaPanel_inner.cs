@@ -22,27 +22,27 @@ public class charaPanel_inner : MonoBehaviour
     {
         add
         {
-            System.Action action = this.onEnableHandlers;
-            System.Action action2;
+            System.Action current = this.onEnableHandlers;
+            System.Action expected;
             do
             {
-                action2 = action;
-                action = System.Threading.Interlocked.CompareExchange(ref this.onEnableHandlers, (System.Action)System.Delegate.Combine(action2, value), action);
+                expected = current;
+                current = System.Threading.Interlocked.CompareExchange(ref this.onEnableHandlers, (System.Action)System.Delegate.Combine(expected, value), current);
             }
-            while (action != action2);
+            while (current != expected);
         }
         remove
         {
-            System.Action action = this.onEnableHandlers;
-            System.Action action2;
+            System.Action current = this.onEnableHandlers;
+            System.Action expected;
             do
             {
-                action2 = action;
+                expected = current;
                 // If another thread replaced the field after it was read, the loop rereads and
                 // removes again, so no update is overwritten.
-                action = System.Threading.Interlocked.CompareExchange(ref this.onEnableHandlers, (System.Action)System.Delegate.Remove(action2, value), action);
+                current = System.Threading.Interlocked.CompareExchange(ref this.onEnableHandlers, (System.Action)System.Delegate.Remove(expected, value), current);
             }
-            while (action != action2);
+            while (current != expected);
         }
     }
 
