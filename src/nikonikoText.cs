@@ -37,9 +37,9 @@ public class nikonikoText : MonoBehaviour
 
 	private void Awake()
 	{
-		foreach (Transform paths in gameObject.transform)
+		foreach (Transform child in gameObject.transform)
 		{
-			nikonikoTextPrefab script = paths.GetComponent<nikonikoTextPrefab>();
+			nikonikoTextPrefab script = child.GetComponent<nikonikoTextPrefab>();
 			if (script != null)
 			{
 				prefabScripts.Add(script);
