@@ -248,8 +248,8 @@ public class tutorialControler : MonoBehaviour
     {
         for (int i = 0; i < content.comment.Length; i++)
         {
-            Sprite sprites = content.commentImg[i] > -1 ? this.sprites[content.commentImg[i]] : null;
-            commentManager.instance.setAndShowTxt(content.comment[i], content.commentChara[i], sprites);
+            Sprite sprite = content.commentImg[i] > -1 ? this.sprites[content.commentImg[i]] : null;
+            commentManager.instance.setAndShowTxt(content.comment[i], content.commentChara[i], sprite);
         }
     }
 }
