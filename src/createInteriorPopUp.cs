@@ -90,7 +90,7 @@ public class createInteriorPopUp : popUpContents
         this.mySituation = !dataManager.instance.saveObj.interiorSituation.ContainsKey(interiorID) ? itemSituation.SALE : dataManager.instance.saveObj.interiorSituation[interiorID];
 
         //押せるかどうか
-        var stateInt = this.mySituation != itemSituation.DISABLE ? (int) this.mySituation : 1;
+        var stateInt = this.mySituation != itemSituation.DISABLE ? (int) this.mySituation : (int)itemSituation.BUY;
         changeBtnState(stateInt);
 
         buyBtn.interactable = this.mySituation != itemSituation.SET;

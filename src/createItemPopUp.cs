@@ -109,7 +109,7 @@ public class createItemPopUp : popUpContents {
         mySituation = dataManager.instance.saveObj.itemSituation.ContainsKey (itemID) == false
             ? itemSituation.SALE :
              dataManager.instance.saveObj.itemSituation[itemID];
-        var btnState = mySituation != itemSituation.DISABLE ? (int) mySituation : 1;
+        var btnState = mySituation != itemSituation.DISABLE ? (int) mySituation : (int)itemSituation.BUY;
         changeBtnState (btnState);
 
         popUp.init(gameObject,mySituation == itemSituation.SALE);

@@ -95,7 +95,7 @@ public class createItemPopUpFor2 : popUpContents {
             changeBtnState((int)mySituation);
             buyBtn.interactable = mySituation == itemSituation.SALE;
         }else{
-            var btnState = mySituation != itemSituation.DISABLE ? (int) mySituation : 1;
+            var btnState = mySituation != itemSituation.DISABLE ? (int) mySituation : (int)itemSituation.BUY;
             changeBtnState (btnState);
             buyBtn.interactable = !(mySituation ==itemSituation.SET);
         }
