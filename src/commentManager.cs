@@ -609,36 +609,36 @@ public class commentManager : MonoBehaviour
 
     public txtContents get_txtContents(commentSheetName sheet, int idx = -1)
     {
-        var count = -1;
+        var sheetIdx = -1;
         if(currentCommentName == sheet)
         {
-            count = currentCommentNameIdx;
+            sheetIdx = currentCommentNameIdx;
         }else{
             var path = sheet.ToString();    
             for(var i = 0; i < comment.sheets.Count; i++)
             {
                 if(comment.sheets[i].name == path)
                 {
-                    count = i;
+                    sheetIdx = i;
                     break;
                 }
             }
-            if(count == -1)
+            if(sheetIdx == -1)
             {
                 Debug.LogError("commentSheetName内に存在しない値を指定しているよ。");
             }
         }
         currentCommentName = sheet;
-        currentCommentNameIdx = count;
+        currentCommentNameIdx = sheetIdx;
 
         if(idx == -1)
         {
-            var randomIdx = Random.Range(0, comment.sheets[count].list.Count);
+            var randomIdx = Random.Range(0, comment.sheets[sheetIdx].list.Count);
             idx = randomIdx;
         }else{
-            for(var ix = 0; ix < comment.sheets[count].list.Count; ix++)
+            for(var ix = 0; ix < comment.sheets[sheetIdx].list.Count; ix++)
             {
-                if(comment.sheets[count].list[ix].id == idx)
+                if(comment.sheets[sheetIdx].list[ix].id == idx)
                 {
                     idx = ix;
                     break;
@@ -648,9 +648,9 @@ public class commentManager : MonoBehaviour
 
         
         return new txtContents(){
-            txt = comment.sheets[count].list[idx].comment,
-            colorIndex = comment.sheets[count].list[idx].commentChara,
-            sprite = comment.sheets[count].list[idx].commentImg <= -1 ? null : sprites[comment.sheets[count].list[idx].commentImg],
+            txt = comment.sheets[sheetIdx].list[idx].comment,
+            colorIndex = comment.sheets[sheetIdx].list[idx].commentChara,
+            sprite = comment.sheets[sheetIdx].list[idx].commentImg <= -1 ? null : sprites[comment.sheets[sheetIdx].list[idx].commentImg],
             };
     }
 
