@@ -82,7 +82,7 @@ public class tutorialControler : MonoBehaviour
                 {
                     dataManager.instance.saveObj.finishFirstStory = true;
                     //リソースのパスを設定する
-                    sb.Append(dataManager.resoucePath[12]);
+                    sb.Append(dataManager.resoucePath[(int)contentsType.other]);
                     sb.Append("/");
                     sb.Append(resouceChidePath);
                     resoucePath = sb.ToString();
@@ -248,8 +248,8 @@ public class tutorialControler : MonoBehaviour
     {
         for (int i = 0; i < content.comment.Length; i++)
         {
-            Sprite sprites = content.commentImg[i] > -1 ? this.sprites[content.commentImg[i]] : null;
-            commentManager.instance.setAndShowTxt(content.comment[i], content.commentChara[i], sprites);
+            Sprite sprite = content.commentImg[i] > -1 ? this.sprites[content.commentImg[i]] : null;
+            commentManager.instance.setAndShowTxt(content.comment[i], content.commentChara[i], sprite);
         }
     }
 }
