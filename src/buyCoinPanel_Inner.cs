@@ -19,27 +19,27 @@ public class buyCoinPanel_Inner : MonoBehaviour
     {
         add
         {
-            System.Action action = this.onEnableHandlers;
-            System.Action action2;
+            System.Action current = this.onEnableHandlers;
+            System.Action expected;
             do
             {
-                action2 = action;
+                expected = current;
                 // The swap succeeds only if the field still holds what was read; otherwise it
                 // retries, so a concurrent subscription is never lost.
-                action = System.Threading.Interlocked.CompareExchange(ref this.onEnableHandlers, (System.Action)System.Delegate.Combine(action2, value), action);
+                current = System.Threading.Interlocked.CompareExchange(ref this.onEnableHandlers, (System.Action)System.Delegate.Combine(expected, value), current);
             }
-            while (action != action2);
+            while (current != expected);
         }
         remove
         {
-            System.Action action = this.onEnableHandlers;
-            System.Action action2;
+            System.Action current = this.onEnableHandlers;
+            System.Action expected;
             do
             {
-                action2 = action;
-                action = System.Threading.Interlocked.CompareExchange(ref this.onEnableHandlers, (System.Action)System.Delegate.Remove(action2, value), action);
+                expected = current;
+                current = System.Threading.Interlocked.CompareExchange(ref this.onEnableHandlers, (System.Action)System.Delegate.Remove(expected, value), current);
             }
-            while (action != action2);
+            while (current != expected);
         }
     }
 
