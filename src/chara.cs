@@ -243,7 +243,7 @@ public class chara : paraparaAnime {
         return render.sortingOrder;
     }
 
-    public void changeSprite(string name)
+    public void changeSortingLayer(string name)
     {
         render.sortingLayerName = name;
     }

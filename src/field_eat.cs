@@ -80,7 +80,7 @@ public class field_eat : fieldPos
 
         // ----- 画像を変えるんだおわっ！！ -----
         chara script = _chara.GetComponent<chara>();
-        script.changeSprite(changeLayer);
+        script.changeSortingLayer(changeLayer);
 
         base.startMoveChara(_chara, pos);
 

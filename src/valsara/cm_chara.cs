@@ -53,7 +53,7 @@ namespace valsara {
                 if (distance < 0.15f) {
                     if (isSetFirstTimePos) {
                         isSetFirstTimePos = false;
-                        changeSprite("front");
+                        changeSortingLayer("front");
                     }
 
                     targetPos = targetPosPool[0];
@@ -97,7 +97,7 @@ namespace valsara {
             if (targetPosPool.Count > 0) targetPosPool.Clear();
         }
 
-        public void changeSprite(string name) {
+        public void changeSortingLayer(string name) {
             render.sortingLayerName = name;
             iconRender.sortingLayerName = name;
         }
