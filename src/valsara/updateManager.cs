@@ -10,8 +10,7 @@ namespace valsara {
                 if (_instance == null) {
                     GameObject go = new GameObject("updateManager");
                     DontDestroyOnLoad(go);
-                    go.AddComponent<updateManager>();
-                    _instance = go.GetComponent<updateManager>();
+                    _instance = go.AddComponent<updateManager>();
                 }
                 return _instance;
             }
