@@ -74,6 +74,17 @@ public static class Play
         for (int i = 0; i < 40 && Shown("nextBtn"); i++) Do("tap nextBtn");
     }
 
+    // opens story `id` from the gallery, reads it to its end and closes the gallery
+    public static void ReadInGallery(int id)
+    {
+        Do("tap storyPanelBtn");
+        Do("tap storyIcon" + id);
+        Wait(1);
+        ReadToEnd();
+        Do("tap storyCloseBtn");
+        Do("tap storyBackBtn");
+    }
+
     // runs `steps` with the setting (environment variable) `name` at `value`, then clears it
     public static void WithSetting(string name, string value, Action steps)
     {

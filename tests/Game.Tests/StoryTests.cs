@@ -47,23 +47,12 @@ public class StoryTests
         Assert.Equal(1, Play.Save.levelGoalCount[(int)levelDataGoal.story]);
     }
 
-    // opens story `id` from the gallery, reads it to its end and closes the gallery
-    public static void ReadInGallery(int id)
-    {
-        Play.Do("tap storyPanelBtn");
-        Play.Do("tap storyIcon" + id);
-        Play.Wait(1);
-        Play.ReadToEnd();
-        Play.Do("tap storyCloseBtn");
-        Play.Do("tap storyBackBtn");
-    }
-
     [Fact]
     public void AStoryReadCountsTheStoryGoalAtOneGalleryCloseOnly()
     {
         // story 1 read at level 3, which has no story goal
         LevelTests.StartAtLevel(2, more: s => { LevelTests.UnlockFood1(s); s.hasStory[1] = true; });
-        ReadInGallery(1);
+        Play.ReadInGallery(1);
         LevelTests.Goal(levelDataGoal.food, 8);
         LevelTests.BuyFood1();
         Assert.Equal(3, Play.Save.nowLevel);
@@ -78,7 +67,7 @@ public class StoryTests
         Assert.Equal(0, Play.Save.levelGoalCount[(int)levelDataGoal.story]);
 
         // the new story 2, read and closed in the gallery, counts
-        ReadInGallery(2);
+        Play.ReadInGallery(2);
         Assert.Equal(1, Play.Save.levelGoalCount[(int)levelDataGoal.story]);
     }
 

@@ -124,7 +124,7 @@ public class ToyTests
         Play.Do("tap createItemPopUp/buyBtn");
         Assert.Empty(Play.Save.hasItemPos);
         int logged = EngineLoop.Logs.Count;
-        StoryTests.ReadInGallery(0); // the field stops while it is open
+        Play.ReadInGallery(0); // the field stops while it is open
         Play.Wait(6);
         Assert.DoesNotContain(EngineLoop.Logs.Skip(logged), l => l.StartsWith("[Exception]"));
     }
@@ -136,7 +136,7 @@ public class ToyTests
         Start(s => { s.hasInteriorPos[0] = 0; s.interiorSituation[0] = itemSituation.SET; });
         Assert.True(Serve(() => field_interior_ghost.cacheObj.Count > 0));
         var ghost = field_interior_ghost.cacheObj[0];
-        StoryTests.ReadInGallery(0); // the field stops while it is open
+        Play.ReadInGallery(0); // the field stops while it is open
         Vector2 from = ghost.transform.position, end = (Vector2)W.Get(ghost, "endPos");
         Play.Wait(0.2f);
         float dx = from.x - ghost.transform.position.x, alone = fieldSean.instance.GostMoveSpeed * 0.2f * (from.x - end.x) / Vector2.Distance(from, end);
